@@ -1,0 +1,7 @@
+using UnityEngine;
+
+namespace PrileMex {
+	public class CustomGizmo : MonoBehaviour {
+		
+	}
+}

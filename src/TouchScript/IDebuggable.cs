@@ -1,0 +1,10 @@
+/*
+ * Lets TouchScript components expose a readable and writable DebugMode switch.
+ */
+namespace TouchScript
+{
+	public interface IDebuggable
+	{
+		bool DebugMode { get; set; }
+	}
+}
