@@ -151,7 +151,7 @@ public class FTGameplay : MonoBehaviour {
     public void EnableCountDown() {
         if(!FromHelpScreen) {
             foreach(FloorTile v in _tilesForPickups) {
-                v.DespawnObstacle(clearImmediatly: false, hasImpacted: false, fromReset: true);
+                v.DespawnObstacle(false, false, true);
             }
         }
         Global.ActivePlayer.disableMove = true;
@@ -239,7 +239,7 @@ public class FTGameplay : MonoBehaviour {
     private void despawnNearby() {
         foreach(var v in _tileManager.GetSurroundingTiles(_tileManager.tiles, Global.ActivePlayer.currentTile, 7, true)) {
             if(v.tileSpawner.currentSpawnedItemFromPool != null && v.type == Global.FloorTileType.Safe) {
-                v.DespawnObstacle(clearImmediatly: false, hasImpacted: false, fromReset: true);
+                v.DespawnObstacle(false, false, true);
             }
         }
     }

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 using static Global;
-using Assets._Project.Code.Scripts.Assist;
 using Assets._Project.Code.Scripts.GamePlaySound;
 
 public class FloorTile : MonoBehaviour {

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using Extensions;
 using PathologicalGames;
 
 public class FloorTileSpawner : MonoBehaviour
@@ -181,7 +180,7 @@ public class FloorTileSpawner : MonoBehaviour
                             break;
 
                         case Global.ObstacleType.Smashable:
-                            if (tile.pathDirection == FloorTile.TilePathDir.TopLeft)
+                            if (tile.pathDirection == Global.SafePathType.Left)
                             {
                                 GetAndSetSpawning(smashableOnLeft);
                             }
@@ -196,7 +195,7 @@ public class FloorTileSpawner : MonoBehaviour
                             break;
 
                         case Global.ObstacleType.Barrier:
-                            if (_tileAdjuster.pathType == TileAdjusterManager.TilePathType.Single)
+                            if (_tileAdjuster.pathType == Global.SafePathType.Right)
                             {
                                 spawnAndPlaceElement(getFilteredListSimple(barriersOnLeft).FirstOrDefault());
                             }
@@ -207,7 +206,7 @@ public class FloorTileSpawner : MonoBehaviour
                             break;
 
                         case Global.ObstacleType.TeamworkPowerup:
-                            if (_tileAdjuster.pathType == TileAdjusterManager.TilePathType.Single)
+                            if (_tileAdjuster.pathType == Global.SafePathType.Right)
                             {
                                 spawnAndPlaceElement(getFilteredListSimple(teamworkIconLeft).FirstOrDefault());
                             }

@@ -18,7 +18,8 @@ public static class Global {
         Park,
         CityToPark,
         ParkToCity,
-        None
+        None,
+        _Default
     }
 
     public enum LevelDifficulty
@@ -34,7 +35,9 @@ public static class Global {
     {
         Left,
         Right,
-        Up
+        Up,
+        Center,
+        _Default
     }
 
     public enum FloorTileType

@@ -539,7 +539,7 @@ public class Player : MonoBehaviour
             PlayerPrefs.Save();
 
             loseModal.SetActive(true);
-            LoseEffects.instance.EnableLoseEffects();
+            LoseEffects.instance.EnableLoseEffects(true);
 
             sound.PlayLose();
 

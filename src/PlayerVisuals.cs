@@ -103,11 +103,11 @@ public class PlayerVisuals : MonoBehaviour
             if (player.powerup.isPowerupActive || _teamwork.isTeamworkActive) {
                 if (isGoingLeft) {
                     if (_isMovingRight) {
-                        player.sound.Play(player.onPowerUpAudio, pitch:0.3f);
+                        player.sound.Play(player.onPowerUpAudio);
                     }
                 } else {
                     if (_isMovingLeft) {
-                        player.sound.Play(player.onPowerUpAudio, pitch:0.3f);
+                        player.sound.Play(player.onPowerUpAudio);
                     }
                 }
             }

@@ -2,7 +2,6 @@ using UnityEngine;
 using Assets._Project.Code.Scripts.Utils;
 using UnityEngine.UI;
 
-using Kamgam.UGUIBlurredBackground;
 using UnityStandardAssets.ImageEffects;
 
 public class PowerupUIManager: MonoBehaviour

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System;
-using TUIOsharp.DataProcessors;
 using System.Collections.Generic;
 using System.Linq;
 using PathologicalGames;

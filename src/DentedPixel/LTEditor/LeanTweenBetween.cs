@@ -3,7 +3,6 @@
  */
 using UnityEngine;
 using UnityEngine.UI;
-using UnityEngine.Serialization;
 using DentedPixel;
 
 namespace DentedPixel.LTEditor {

@@ -7,8 +7,8 @@ using System.Collections.Generic;
 using System.Linq;
 
 namespace Assets.QuareLio.Utils {
-    public class EnumUtils {
-        public static string GetName<T>(T enumm) {
+    public static class EnumUtils {
+        public static string GetName<T>(this T enumm) {
             return Enum.GetName(typeof (T), enumm);
         }
 

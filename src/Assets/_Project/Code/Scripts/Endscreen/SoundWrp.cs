@@ -1,9 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using Assets._Project.Code.Scripts.App.Managers;
-using Assets._Project.Code.Scripts.Controllers;
-using Assets._Project.Code.Scripts.UI;
-using Assets._Project.Code.Scripts.Scenes.Frontend;
 
 namespace Assets._Project.Code.Scripts.Endscreen
 {

@@ -2,6 +2,7 @@ using UnityEngine;
 using Assets._Project.Code.Scripts.Utils;
 using Assets._Project.Code.Scripts.App.Managers;
 using Assets._Project.Code.Scripts.GamePlaySound;
+using Sound = Assets._Project.Code.Scripts.App.Managers.Sound;
 
 
 namespace Assets._Project.Code.Scripts.General

@@ -7,7 +7,7 @@ using UnityEngine;
 
 namespace Assets._Project.Code.Scripts.Utils
 {
-    public class UITween
+    public static class UITween
     {
         /// <summary>
         /// Seconds for each of pulse, pulseReverse, moveDown and moveUp; pulseQuick uses 0.1
@@ -15,7 +15,7 @@ namespace Assets._Project.Code.Scripts.Utils
         /// </summary>
         static float duration = 0.15f;
 	
-	    public static void pulse(GameObject go, System.Action onComplete) 
+	    public static void pulse(this GameObject go, System.Action onComplete) 
         {
             if (!LeanTween.isTweening(go)) 
             {

@@ -37,10 +37,10 @@ namespace Assets._Project.Code.Scripts.App.Managers
 			if (clip != null)
 				return true;
 
-			if (type == SndType.File && name != null && name != string.Empty)
+			if (type == SndType.Direct && name != null && name != string.Empty)
 				return true;
 
-			if (type != SndType.File && value > 0)
+			if (type != SndType.Direct && value > 0)
 				return true;
 
 			return false;

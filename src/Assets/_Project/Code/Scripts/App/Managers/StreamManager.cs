@@ -14,7 +14,8 @@ namespace Assets._Project.Code.Scripts.App.Managers
     {
         AspectFill,
         AspectFit,
-        Fill
+        Fill,
+        NativeFit
     }
 
     public enum StreamingVideo

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using Assets.QuareLio.Utils.HTTP;
 using System;
 using Assets;
 

@@ -116,7 +116,7 @@ namespace Assets._Project.Code.Scripts.App.Managers
 
 			// 2a. SET RESOLUTION LEVEL
 
-			_preferedQuality = (StreamQuality)(System.Math.Min(Screen.width, Screen.height) >= 720f ? StreamQuality.LOW : StreamQuality.HIGH);
+			_preferedQuality = (StreamQuality)(System.Math.Min(Screen.width, Screen.height) >= 720f ? StreamQuality.SD : StreamQuality.HD);
 
 			// 3. LOAD MANIFEST
 

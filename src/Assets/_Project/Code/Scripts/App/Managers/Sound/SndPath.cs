@@ -21,7 +21,7 @@ namespace Assets._Project.Code.Scripts.App.Managers.Sound
         return string.Empty;
       }
 
-      if (meta.type != SndType.NONE)
+      if (meta.type != SndType.Direct)
       {
         return TYPED_PATH(meta.type, meta.value, meta.group, meta.localized);
       }

@@ -1,0 +1,23 @@
+// Stand-in for the Spine runtime's SkeletonAnimator component (Assets.Plugins.Spine):
+// a component holding a skeleton whose setup-pose resets the state behaviours call. Nothing renders.
+using UnityEngine;
+
+namespace Assets.Plugins.Spine
+{
+    public class SkeletonAnimator : MonoBehaviour
+    {
+        public Skeleton skeleton = new Skeleton();
+    }
+
+    /// <summary>The skeleton of a SkeletonAnimator; there are no bones or slots, so the resets do nothing.</summary>
+    public class Skeleton
+    {
+        public void SetBonesToSetupPose()
+        {
+        }
+
+        public void SetSlotsToSetupPose()
+        {
+        }
+    }
+}
