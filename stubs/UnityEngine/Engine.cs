@@ -224,6 +224,7 @@ namespace UnityEngine
         {
             Time.Advance(FrameTime);
             Input.BeginFrame();
+            MouseEvents();
             foreach (var mb in behaviours.ToArray())
                 if (!mb.started && mb.awoken && !mb.destroyed && mb.isActiveAndEnabled) { mb.started = true; Call(mb, "Start"); }
             RunRoutines(0);
@@ -252,6 +253,26 @@ namespace UnityEngine
         {
             foreach (var mb in behaviours.ToArray())
                 if (mb.awoken && !mb.destroyed && mb.gameObject.activeInHierarchy) Call(mb, "OnApplicationPause", paused);
+        }
+
+        static Collider2D mouseTarget;
+        /// <summary>OnMouseDown, OnMouseUp and OnMouseUpAsButton on the collider under the mouse, as Unity sends them.</summary>
+        static void MouseEvents()
+        {
+            var cam = Camera.main;
+            if (cam == null || (!Input.GetMouseButtonDown(0) && !Input.GetMouseButtonUp(0))) return;
+            var hit = Physics2D.Raycast(cam.ScreenToWorldPoint(Input.mousePosition), Vector2.zero).collider;
+            if (Input.GetMouseButtonDown(0))
+            {
+                mouseTarget = hit;
+                if (hit != null) Message(hit.gameObject, "OnMouseDown", null, true);
+                return;
+            }
+            var target = mouseTarget;
+            mouseTarget = null;
+            if (target == null || target.destroyed) return;
+            Message(target.gameObject, "OnMouseUp", null, true);
+            if (target == hit) Message(target.gameObject, "OnMouseUpAsButton", null, true);
         }
 
         static void Visibility()
