@@ -9,15 +9,19 @@ namespace Assets.Plugins.Spine
         public Skeleton skeleton = new Skeleton();
     }
 
-    /// <summary>The skeleton of a SkeletonAnimator; there are no bones or slots, so the resets do nothing.</summary>
+    /// <summary>The skeleton of a SkeletonAnimator; there are no bones or slots, so it only counts the setup-pose resets it is asked for.</summary>
     public class Skeleton
     {
+        public int bonesResets, slotsResets;
+
         public void SetBonesToSetupPose()
         {
+            bonesResets++;
         }
 
         public void SetSlotsToSetupPose()
         {
+            slotsResets++;
         }
     }
 }

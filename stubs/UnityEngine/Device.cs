@@ -48,6 +48,13 @@ namespace UnityEngine
             scheduled.Enqueue(() => { mousePosition = screenPoint; mouseHeld = mouseDown = true; touchList.Add(new Touch { position = screenPoint, phase = TouchPhase.Began, tapCount = 1 }); });
             scheduled.Enqueue(() => { mousePosition = screenPoint; mouseUp = true; touchList.Add(new Touch { position = screenPoint, phase = TouchPhase.Ended, tapCount = 1 }); });
         }
+        /// <summary>Host: a press at 'from', held while it moves in a straight line over the next frames, released at 'to'.</summary>
+        public static void Drag(Vector2 from, Vector2 to, int frames)
+        {
+            scheduled.Enqueue(() => { mousePosition = from; mouseHeld = mouseDown = true; });
+            for (int i = 1; i < frames; i++) { var p = Vector2.Lerp(from, to, (float)i / frames); scheduled.Enqueue(() => mousePosition = p); }
+            scheduled.Enqueue(() => { mousePosition = to; mouseUp = true; });
+        }
         /// <summary>Host: the key is down for the next frame.</summary>
         public static void PressKey(KeyCode key) { scheduled.Enqueue(() => keysDown.Add(key)); }
         public static bool Busy { get { return scheduled.Count > 0; } }

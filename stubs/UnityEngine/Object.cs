@@ -23,15 +23,17 @@ namespace UnityEngine
         public int GetInstanceID() { return _id; }
         public override string ToString() { return name + " (" + GetType().FullName + ")"; }
 
-        public static implicit operator bool(Object o) { return !ReferenceEquals(o, null) && !o.destroyed; }
+        // A component made with "new" instead of AddComponent has no object behind it and compares equal to null, as in Unity.
+        static bool Dead(Object o) { return ReferenceEquals(o, null) || o.destroyed || (o is Component c && ReferenceEquals(c.gameObject, null)); }
+        public static implicit operator bool(Object o) { return !Dead(o); }
         public static bool operator ==(Object a, Object b)
         {
-            bool an = ReferenceEquals(a, null) || a.destroyed, bn = ReferenceEquals(b, null) || b.destroyed;
+            bool an = Dead(a), bn = Dead(b);
             if (an || bn) return an && bn;
             return ReferenceEquals(a, b);
         }
         public static bool operator !=(Object a, Object b) { return !(a == b); }
-        public override bool Equals(object o) { return ReferenceEquals(this, o) || (o == null && destroyed); }
+        public override bool Equals(object o) { return ReferenceEquals(this, o) || (o == null && Dead(this)); }
         public override int GetHashCode() { return _id; }
 
         public static T Instantiate<T>(T original) where T : Object { return (T)Engine.Clone(original, null, null, null); }

@@ -215,10 +215,11 @@ namespace UnityEngine
 
     public static class Graphics
     {
-        /// <summary>A plain scaled copy of the source into the destination (the material's shader is not run).</summary>
+        /// <summary>A plain scaled copy of the source into the destination (the material's shader is not run); the destination is left active, as in Unity.</summary>
         public static void Blit(Texture source, RenderTexture dest) { Blit(source, dest, (Material)null); }
         public static void Blit(Texture source, RenderTexture dest, Material mat)
         {
+            RenderTexture.active = dest;
             var src = source as Texture2D;
             if (src == null || dest == null) return;
             for (int y = 0; y < dest.height; y++)
