@@ -35,7 +35,7 @@ namespace Example
                     m.buildLabelTxt = Resources.Load<TextAsset>("build_label");
                     m.buildNumTxt = Resources.Load<TextAsset>("build_number");
                 }),
-                Manager<SoundManager>("SoundManager"),
+                Manager<SoundManager>("SoundManager", m => m.log = true),
                 Manager<TextureManager>("TextureManager"),
                 Manager<TrackingManager>("TrackingManager", m =>
                 {
@@ -43,7 +43,7 @@ namespace Example
                     m.trackingCode = "UA-0000000-1";
                 }),
                 Manager<FacebookManager>("FacebookManager"),
-                Manager<VideoManager>("VideoManager", m => m.genericVideoTargetPrefab = Build.Prefab("VideoTarget")),
+                Manager<VideoManager>("VideoManager", m => m.genericVideoTargetPrefab = Build.Prefab("VideoTarget", typeof(MeshRenderer))),
                 Manager<GlobalElementManager>("GlobalElementManager", m =>
                 {
                     m.QuitModalPrefab = QuitModal;
