@@ -19,9 +19,6 @@ namespace Example
 {
     public static partial class Scenes
     {
-        /// <summary>How many missing items the game has; their PlayerPrefs keys are "item1".."itemN".</summary>
-        public const int MissingItemCount = 8;
-
         static partial void RegisterGameplay() { Engine.RegisterScene("Gameplay", GameplayScene); }
 
         static AudioMetaData Sfx(string name, SndGrp group = SndGrp.Fx, float seconds = 0.5f, bool loop = false)
@@ -407,12 +404,13 @@ namespace Example
             }, true);
             // coins
             s.powerups.Add(Item(pool, "coin", i => { i.enableAllThemes = true; i.isPowerup = true; i.makesPlayerLose = false; i.isSafePathFriendly = true; i.consecutiveAllowed = true; i.percentageChangeToSpawn = 100; }));
-            // missing items: spawner item and MissingItem on one prefab
-            for (int n = 1; n <= MissingItemCount; n++)
+            // missing items: the scene's MissingItems (their found state read on Awake), each with a spawner item
+            // prefab that carries a MissingItem of the same key
+            foreach (var key in MissingItemNames)
             {
-                var key = "item" + n;
-                var item = Item(pool, "missingItem" + n, i => { i.enableAllThemes = true; i.isMissingItem = true; i.makesPlayerLose = false; i.isSafePathFriendly = true; i.percentageChangeToSpawn = 100; });
-                missing.items.Add(item.gameObject.Add<MissingItem>(m => { m.uniqueKey = key; m.spawnerItem = item; }));
+                var item = Item(pool, key, i => { i.enableAllThemes = true; i.isMissingItem = true; i.makesPlayerLose = false; i.isSafePathFriendly = true; i.percentageChangeToSpawn = 100; });
+                item.gameObject.Add<MissingItem>(m => { m.uniqueKey = key; m.spawnerItem = item; });
+                missing.items.Add(Build.Go(key, missing.transform).Add<MissingItem>(m => { m.uniqueKey = key; m.spawnerItem = item; }));
             }
         }
 
