@@ -40,7 +40,7 @@ namespace Tests
             catch (TargetInvocationException e)
             {
                 var tail = string.Join("\n", output.ToString().Split('\n').Reverse().Take(40).Reverse());
-                if (e.InnerException is Xunit.Sdk.XunitException) throw new Xunit.Sdk.XunitException(e.InnerException.Message + "\n---\n" + tail);
+                if (e.InnerException is Xunit.Sdk.XunitException) throw new Xunit.Sdk.XunitException(e.InnerException.Message + "\n" + e.InnerException.StackTrace + "\n---\n" + tail);
                 ExceptionDispatchInfo.Capture(e.InnerException).Throw();
             }
             finally { Console.SetOut(console); }
@@ -160,6 +160,19 @@ namespace Tests
         public static void Run(int moves)
         {
             for (int i = 0; i < moves && Hero.alive; i++) Move(Choose());
+        }
+
+        /// <summary>Plays safe moves, toward the goal when one is in reach, until done; fails if it never is.</summary>
+        public static void PlayUntil(Func<bool> done, int maxMoves, Func<FloorTile, bool> goal = null)
+        {
+            for (int i = 0; i < maxMoves && Hero.alive && !done(); i++) Move(Choose(goal));
+            Xunit.Assert.True(done(), "not reached in " + maxMoves + " moves; alive " + Hero.alive);
+        }
+
+        /// <summary>The tiles that hold a spawned item of this kind.</summary>
+        public static List<FloorTile> Holding(Func<FloorTileSpawnItem, bool> what)
+        {
+            return FloorTileManager.instance.tiles.Where(t => t != null && Holds(t, what)).ToList();
         }
 
         /// <summary>Walks into the nearest obstacle or dead end.</summary>

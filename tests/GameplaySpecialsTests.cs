@@ -1,0 +1,101 @@
+// Jobs 12 to 15 played from the Menu, each in a fresh copy of the game (IsolatedGame) by GamePlayer, which follows
+// PathFind's path toward coins, teamwork tiles or missing items as a person reading the screen would.
+using System.IO;
+using System.Linq;
+using Assets._Project.Code.Scripts.App.Managers;
+using Example;
+using PrileMex;
+using UnityEngine;
+using Xunit;
+using static Tests.GamePlayer;
+
+namespace Tests
+{
+    public class GameplaySpecialsTests
+    {
+        static void Clean(string output)
+        {
+            var bad = output.Split('\n').Where(l => l.StartsWith("[Error]") || l.Contains("Exception:")).ToList();
+            Assert.True(bad.Count == 0, string.Join("\n", bad));
+        }
+
+        static bool Coin(FloorTile t) { return Holds(t, s => s.isPowerup); }
+
+        [Fact] public void Job12_CoinsFillTheBarAndAFullBarRunsThePath() { Clean(IsolatedGame.Run(GetType(), nameof(Coins))); }
+        [Fact] public void Job15_MissingItemPickedUpCountedSavedAndShown() { Clean(IsolatedGame.Run(GetType(), nameof(MissingItems))); }
+
+        static void Coins()
+        {
+            Launch();
+            ChooseHero();
+            FinishTutorial();
+            var path = PathFind.instance;
+            PlayUntil(() => Holding(s => s.isPowerup).Count > 0, 20);
+            Assert.All(Holding(s => s.isPowerup), t => Assert.Contains(t, path.pathSmooth));
+            Assert.Equal(8, PlayerStats.MaxPowerupsToCollect);
+            var ui = PowerupUIManager.instance;
+            int collected = PlayerStats.PowerupsCollected;
+            float fill = ui.globalBar.bar.fillAmount;
+            PlayUntil(() => PlayerStats.PowerupsCollected > collected, 20, Coin);
+            Wait(0.5f);
+            Assert.True(ui.globalBar.bar.fillAmount > fill, "a coin fills the bar");
+
+            // the last coin: slow motion, then the hero runs the path with the effects on
+            bool slow = false;
+            for (int i = 0; i < 150 && Hero.alive && !Hero.powerup.isPowerupActive; i++)
+            {
+                Tap(Choose(Coin));
+                for (int f = 0; f < 20 && (f < 4 || Hero.IsMoving || Hero.disableMove) && !Hero.powerup.isPowerupActive; f++) { Wait(0.05f); slow |= SlowMotion.instance.slowmotionActive; }
+            }
+            Assert.True(Hero.powerup.isPowerupActive, "a full bar starts the powerup");
+            Assert.True(slow, "slow motion");
+            Assert.Equal(12, PlayerStats.MaxPowerupsToCollect);
+            Assert.True(ui.full.activeSelf && !ui.normal.activeSelf);
+            Wait(0.5f);
+            Assert.True(Shown("powerupFX") && Hero.powerup.effectBlur.enabled && Hero.playerVisuals.anim.GetBool("powerup"));
+            var smashables = Holding(s => s.breakable);
+            int cleared = Hero.tilesCleared;
+            WaitFor(() => !Hero.powerup.isPowerupActive, 20);
+            Assert.True(Hero.tilesCleared > cleared + 3, "the hero ran along the path");
+            Assert.True(smashables.Count > 0 && smashables.Any(t => t.tileSpawner.currentSpawnedItemFromPool == null || t.tileSpawner.currentSpawnedItemFromPool.anim.GetBool("break")), "Gekko smashes");
+            Assert.False(Shown("powerupFX") || Hero.powerup.effectBlur.enabled);
+            Assert.Equal(0, PlayerStats.PowerupsCollected);
+            Assert.True(ui.normal.activeSelf && !ui.full.activeSelf);
+            Assert.Equal(0.2f, ui.globalBar.bar.fillAmount, 3);
+            Assert.True(Hero.alive);
+        }
+
+        static void MissingItems()
+        {
+            var prefs = Launch();
+            ChooseHero();
+            FinishTutorial();
+            PlayUntil(() => Holding(s => s.isMissingItem).Count > 0, 40);
+            var tile = Holding(s => s.isMissingItem)[0];
+            var key = tile.tileSpawner.currentSpawnedItem.GetComponent<MissingItem>().uniqueKey;
+            Assert.Contains(key, Scenes.MissingItemNames);
+            Assert.False(MissingItemManager.instance.items.Single(m => m.uniqueKey == key).found, "an unfound item first");
+            PlayUntil(() => PlayerStats.MissingItemsCollectedTotal > 0, 40, t => t == tile);
+            Assert.Equal(PlayerStats.MissingItemsCollectedTotal.ToString(), Hero.missingItemCount.text);
+            Assert.Contains(key + "=1", File.ReadAllText(prefs));
+            Assert.Contains("missing_item_new", Output);
+            Assert.False(Holds(tile, s => s.isMissingItem));
+
+            // after the run: the Menu's new-items marker, and the missing items screen shows it found
+            Lose();
+            int found = Scenes.MissingItemNames.Count(k => PlayerPrefs.GetInt(k, 0) == 1);
+            WaitFor(() => Shown("btnAgain"), 5);
+            Wait(1);
+            Assert.Equal(PlayerStats.MissingItemsCollectedTotal.ToString(), GameObject.Find("txtMissingItemsFound").GetComponent<UnityEngine.UI.Text>().text);
+            Tap("btnAgain");
+            WaitFor(() => Shown("btnMissingItems"), 10);
+            Assert.True(Shown("missingItemsIconAnimated") && Shown("missingItemsFoundEffect") && !Shown("missingItemsIconStatic"));
+            Tap("btnMissingItems");
+            WaitFor(() => Shown("btnBack"), 10);
+            Wait(1);
+            var ui = Object.FindObjectsOfType<Assets._Project.Code.Scripts.MissingItems.MissingItemUI>().Single(u => u.item.uniqueKey == key);
+            Assert.True(ui.found.activeSelf && !ui.unfound.activeSelf);
+            Assert.Equal(found, Object.FindObjectsOfType<Assets._Project.Code.Scripts.MissingItems.MissingItemUI>().Count(u => u.found.activeSelf));
+        }
+    }
+}
