@@ -121,23 +121,24 @@ namespace Tests
         }
 
         /// <summary>How far a walk from this tile can go (up to depth), or 1000 and more when it reaches the goal.</summary>
-        static int Score(FloorTile t, int depth, Func<FloorTile, bool> goal)
+        static int Score(FloorTile t, int depth, Func<FloorTile, bool> goal, Func<FloorTile, bool> avoid)
         {
             if (goal != null && goal(t)) return 1000 + depth;
             if (Deadly(t) || DeadEnd(t)) return -1000;
+            if (avoid != null && avoid(t)) return -500;
             if (depth == 0) return 0;
-            return 1 + new[] { Next(t, true), Next(t, false) }.Where(n => n != null).Max(n => Score(n, depth - 1, goal));
+            return 1 + new[] { Next(t, true), Next(t, false) }.Where(n => n != null).Max(n => Score(n, depth - 1, goal, avoid));
         }
 
         /// <summary>The button toward the goal if one is in reach, else the one that keeps the hero going longest,
-        /// nearer PathFind's path on a tie; null when neither button has a tile.</summary>
-        public static string Choose(Func<FloorTile, bool> goal = null, int depth = 8)
+        /// nearer PathFind's path on a tie, around the tiles to avoid; null when neither button has a tile.</summary>
+        public static string Choose(Func<FloorTile, bool> goal = null, int depth = 8, Func<FloorTile, bool> avoid = null)
         {
             _next.Clear();
             var options = new[] { "btnLeft", "btnRight" }.Select(b => new { b, t = Next(Tile, b == "btnLeft") }).Where(o => o.t != null).ToList();
             if (options.Count == 0) return null;
             var path = PathFind.instance.pathSmooth.Where(t => t != null);
-            return options.OrderByDescending(o => Score(o.t, depth, goal))
+            return options.OrderByDescending(o => Score(o.t, depth, goal, avoid))
                 .ThenBy(o => path.Where(t => t.mapWorldY == o.t.mapWorldY).Select(t => Math.Abs(t.transform.position.x - o.t.transform.position.x)).DefaultIfEmpty(99).Min())
                 .First().b;
         }
@@ -162,10 +163,16 @@ namespace Tests
             for (int i = 0; i < moves && Hero.alive; i++) Move(Choose());
         }
 
-        /// <summary>Plays safe moves, toward the goal when one is in reach, until done; fails if it never is.</summary>
-        public static void PlayUntil(Func<bool> done, int maxMoves, Func<FloorTile, bool> goal = null)
+        /// <summary>Plays safe moves, toward the goal when one is in reach, and takes a teamwork hero, until done; fails if it
+        /// never is.</summary>
+        public static void PlayUntil(Func<bool> done, int maxMoves, Func<FloorTile, bool> goal = null, Func<FloorTile, bool> avoid = null)
         {
-            for (int i = 0; i < maxMoves && Hero.alive && !done(); i++) Move(Choose(goal));
+            for (int i = 0; i < maxMoves && Hero.alive && !done(); i++)
+            {
+                if (!TeamworkPower.instance.HeroSelectionModal.activeSelf) { Move(Choose(goal, 8, avoid)); continue; }
+                Tap(Shown("btnTwCatboy") ? "btnTwCatboy" : "btnTwOwlette"); // the teamwork hero choice
+                WaitFor(() => !TeamworkPower.instance.isTeamworkActive, 30);
+            }
             Xunit.Assert.True(done(), "not reached in " + maxMoves + " moves; alive " + Hero.alive);
         }
 

@@ -22,6 +22,8 @@ namespace Tests
         static bool Coin(FloorTile t) { return Holds(t, s => s.isPowerup); }
 
         [Fact] public void Job12_CoinsFillTheBarAndAFullBarRunsThePath() { Clean(IsolatedGame.Run(GetType(), nameof(Coins))); }
+        [Fact] public void Job13_TeamworkChoiceRunsTheChosenHeroAndGivesTheOriginalBack() { Clean(IsolatedGame.Run(GetType(), nameof(Teamwork))); }
+        [Fact] public void Job14_VillainInTheParkRunsAheadWhenNearAndLeavesOutOfView() { Clean(IsolatedGame.Run(GetType(), nameof(Villain))); }
         [Fact] public void Job15_MissingItemPickedUpCountedSavedAndShown() { Clean(IsolatedGame.Run(GetType(), nameof(MissingItems))); }
 
         static void Coins()
@@ -63,6 +65,62 @@ namespace Tests
             Assert.True(ui.normal.activeSelf && !ui.full.activeSelf);
             Assert.Equal(0.2f, ui.globalBar.bar.fillAmount, 3);
             Assert.True(Hero.alive);
+        }
+
+        static void Teamwork()
+        {
+            Launch();
+            ChooseHero();
+            FinishTutorial();
+            var teamwork = TeamworkPower.instance;
+            var gekko = Hero;
+            // coins taken on the way (the powerup runs go far), then left alone, so that no powerup despawns the section
+            for (int i = 0; i < 4 && !teamwork.HeroSelectionModal.activeSelf; i++)
+            {
+                PlayUntil(() => Holding(s => s.isTeamwork).Count > 0, 600, Coin);
+                PlayUntil(() => teamwork.HeroSelectionModal.activeSelf || Holding(s => s.isTeamwork).Count == 0, 40, t => Holds(t, s => s.isTeamwork), Coin);
+            }
+            Assert.True(TileAdjusterManager.instance.actions.countSectionsGenerated > 10 && teamwork.isTeamworkActive);
+            Assert.True(Tile.TeamworkPowerupToActivate && Holding(s => s.isTeamwork).Count > 0);
+            Assert.True(Shown("btnTwCatboy") && Shown("btnTwOwlette") && !Shown("btnTwGekko") && Shown("extraGekko") && !Shown("btnPause"));
+            int cleared = Hero.tilesCleared;
+            Wait(0.5f);
+            Tap("btnTwCatboy");
+            Wait(0.5f);
+            Assert.False(Shown("heroChoice"));
+            Assert.True(Global.hero == Global.Hero.Catboy && Hero == CharacterManager.instance.Player_Catboy && Body(Hero) && !Body(gekko));
+            WaitFor(() => !teamwork.isTeamworkActive, 30);
+            Assert.True(Global.hero == Global.Hero.Gekko && Hero == gekko && Body(gekko) && !Body(CharacterManager.instance.Player_Catboy) && Shown("btnPause"));
+            Assert.True(Hero.tilesCleared > cleared + 3, "the chosen hero ran the path");
+            Wait(1);
+            Run(3);
+            Assert.True(Hero.alive && Hero.tilesCleared >= cleared + 6, "the run goes on");
+        }
+
+        static int PowerupRuns() { return Output.Split('\n').Count(l => l.Contains("name=powerup_theme")); }
+
+        static bool Body(Player hero) { return hero.playerVisuals.body.gameObject.activeSelf; }
+
+        static void Villain()
+        {
+            Launch();
+            ChooseHero();
+            FinishTutorial();
+            var villains = VillainManager.instance;
+            PlayUntil(() => villains.villainIsActive, 400, Coin);
+            Assert.True(TileAdjusterManager.instance.actions.countSectionsGenerated > 10 && Global.theme == Global.Theme.Park);
+            var villain = villains.villains.Single(v => v.gameObject.activeSelf);
+            var start = villain.TileMover.currentTile;
+            Assert.Contains(start, PathFind.instance.pathSmooth);
+            PlayUntil(() => villain.anim.HasTrigger("surprise"), 60, t => t == start, Coin);
+            Assert.True(Tile.mapWorldY >= start.mapWorldY - 3 && Tile.mapWorldY < start.mapWorldY, "within three rows");
+            Wait(1);
+            Assert.True(villain.anim.HasTrigger("moving") && villain.TileMover.currentTile.mapWorldY > start.mapWorldY, "runs ahead along the path");
+            Assert.Contains(villain.TileMover.currentTile, PathFind.instance.pathSmooth);
+            int powerups = PowerupRuns();
+            PlayUntil(() => !villains.villainIsActive, 150, null, Coin);
+            Assert.False(villain.gameObject.activeSelf);
+            Assert.True(villain.transform.position.y > Hero.transform.position.y + 5 && PowerupRuns() == powerups, "left out of view, ahead: " + villain.transform.position.y + " hero " + Hero.transform.position.y);
         }
 
         static void MissingItems()
