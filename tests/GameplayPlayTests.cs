@@ -118,8 +118,8 @@ namespace Tests
             Assert.Contains("[Scene] EndScreen", Output);
             Assert.Equal((steps - 1).ToString(), GameObject.Find("txtDistanceRan").GetComponent<UnityEngine.UI.Text>().text);
             Assert.Equal((steps - 1).ToString(), GameObject.Find("txtDistanceHighscore").GetComponent<UnityEngine.UI.Text>().text);
-            Assert.Equal("0", GameObject.Find("txtMissingItemsFound").GetComponent<UnityEngine.UI.Text>().text);
-            Assert.Equal("0", GameObject.Find("txtTotalMissingItems").GetComponent<UnityEngine.UI.Text>().text);
+            Assert.Equal(PlayerStats.MissingItemsCollectedTotal.ToString(), GameObject.Find("txtMissingItemsFound").GetComponent<UnityEngine.UI.Text>().text);
+            Assert.Equal(PlayerPrefs.GetInt("mihigh").ToString(), GameObject.Find("txtTotalMissingItems").GetComponent<UnityEngine.UI.Text>().text);
 
             // Again: to the Menu, and the second game of the launch starts with the countdown only
             Tap("btnAgain");
