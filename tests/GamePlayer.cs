@@ -28,7 +28,7 @@ namespace Tests
         }
 
         /// <summary>Calls type.method() in the fresh copy; its console output (the start's log) is returned, and
-        /// is added to the message of a failure.</summary>
+        /// is added to the message of a failure. A log with an error or exception fails too.</summary>
         public static string Run(Type type, string method)
         {
             var copy = new IsolatedGame().LoadFromAssemblyPath(typeof(IsolatedGame).Assembly.Location).GetType(type.FullName);
@@ -39,11 +39,12 @@ namespace Tests
             try { copy.GetMethod(method, BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic).Invoke(null, null); }
             catch (TargetInvocationException e)
             {
-                var tail = string.Join("\n", output.ToString().Split('\n').Reverse().Take(40).Reverse());
+                var tail = GameRun.Tail(output.ToString(), 40);
                 if (e.InnerException is Xunit.Sdk.XunitException) throw new Xunit.Sdk.XunitException(e.InnerException.Message + "\n" + e.InnerException.StackTrace + "\n---\n" + tail);
                 ExceptionDispatchInfo.Capture(e.InnerException).Throw();
             }
             finally { Console.SetOut(console); }
+            GameRun.AssertClean(output.ToString());
             return output.ToString();
         }
     }
@@ -153,7 +154,7 @@ namespace Tests
             Move("btnRight");
             WaitFor(() => !ft.StillBusy, 2);
             Wait(1);
-            for (int i = 0; i < 40 && !Hero.disableMove && ft.FirstTimeActive; i++) Move(Choose(t => Holds(t, s => s.isPowerup)));
+            for (int i = 0; i < 40 && !Hero.disableMove && ft.FirstTimeActive; i++) Move(Choose(Coin));
             WaitFor(() => !ft.FirstTimeActive, 6);
         }
 
@@ -175,6 +176,8 @@ namespace Tests
             }
             Xunit.Assert.True(done(), "not reached in " + maxMoves + " moves; alive " + Hero.alive);
         }
+
+        public static bool Coin(FloorTile t) { return Holds(t, s => s.isPowerup); }
 
         /// <summary>The tiles that hold a spawned item of this kind.</summary>
         public static List<FloorTile> Holding(Func<FloorTileSpawnItem, bool> what)

@@ -37,13 +37,21 @@ namespace Tests
         /// <summary>Fails on an exception or an error line that the test did not expect.</summary>
         public GameRun Clean(params string[] expectedErrors)
         {
-            var bad = Output.Split('\n').Where(l => (l.StartsWith("[Error]") || l.Contains("Exception:") || l.StartsWith("Unhandled"))
-                && !expectedErrors.Any(l.Contains)).ToList();
-            Assert.True(bad.Count == 0, string.Join("\n", bad) + "\n---\n" + Tail());
+            AssertClean(Output, expectedErrors);
             return this;
         }
 
-        public string Tail(int lines = 60) { return string.Join("\n", Output.Split('\n').Reverse().Take(lines).Reverse()); }
+        /// <summary>Fails on an exception or an error line of the log that the test did not expect.</summary>
+        public static void AssertClean(string output, params string[] expectedErrors)
+        {
+            var bad = output.Split('\n').Where(l => (l.StartsWith("[Error]") || l.Contains("Exception:") || l.StartsWith("Unhandled"))
+                && !expectedErrors.Any(l.Contains)).ToList();
+            Assert.True(bad.Count == 0, string.Join("\n", bad) + "\n---\n" + Tail(output));
+        }
+
+        public string Tail() { return Tail(Output); }
+
+        public static string Tail(string output, int lines = 60) { return string.Join("\n", output.Split('\n').Reverse().Take(lines).Reverse()); }
 
         public int IndexOf(string text) { return Output.IndexOf(text, StringComparison.Ordinal); }
     }

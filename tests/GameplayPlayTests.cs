@@ -12,16 +12,10 @@ namespace Tests
 {
     public class GameplayPlayTests
     {
-        static void Clean(string output)
-        {
-            var bad = output.Split('\n').Where(l => l.StartsWith("[Error]") || l.Contains("Exception:")).ToList();
-            Assert.True(bad.Count == 0, string.Join("\n", bad));
-        }
-
-        [Fact] public void Job11_TutorialHintsCoinsCountdownAndHelp() { Clean(IsolatedGame.Run(GetType(), nameof(Tutorial))); }
-        [Fact] public void Job09_RunMovesCountsGeneratesAndDespawns() { Clean(IsolatedGame.Run(GetType(), nameof(RunAhead))); }
-        [Fact] public void Job10_LosingSavesTheScoreAndShowsTheEndScreen() { Clean(IsolatedGame.Run(GetType(), nameof(LoseAndAgain))); }
-        [Fact] public void Job16_PauseResumeSoundIdleAndAppPause() { Clean(IsolatedGame.Run(GetType(), nameof(Pause))); }
+        [Fact] public void Job11_TutorialHintsCoinsCountdownAndHelp() { IsolatedGame.Run(GetType(), nameof(Tutorial)); }
+        [Fact] public void Job09_RunMovesCountsGeneratesAndDespawns() { IsolatedGame.Run(GetType(), nameof(RunAhead)); }
+        [Fact] public void Job10_LosingSavesTheScoreAndShowsTheEndScreen() { IsolatedGame.Run(GetType(), nameof(LoseAndAgain)); }
+        [Fact] public void Job16_PauseResumeSoundIdleAndAppPause() { IsolatedGame.Run(GetType(), nameof(Pause)); }
 
         static void Tutorial()
         {
@@ -36,12 +30,12 @@ namespace Tests
             Assert.True(Shown("moveRight") && !Shown("moveLeft"));
             Move("btnRight");
             Wait(1.5f);
-            var coins = FloorTileManager.instance.tiles.Where(t => Holds(t, s => s.isPowerup)).ToList();
+            var coins = Holding(s => s.isPowerup);
             Assert.Equal(3, coins.Count);
             Assert.Equal("0", Hero.pathCount.text);
-            for (int i = 0; i < 40 && !Shown("countdown"); i++) { Tap(Choose(t => Holds(t, s => s.isPowerup))); Wait(0.3f); }
+            for (int i = 0; i < 40 && !Shown("countdown"); i++) { Tap(Choose(Coin)); Wait(0.3f); }
             Assert.True(Shown("countdown"), "a coin starts the countdown");
-            Assert.DoesNotContain(FloorTileManager.instance.tiles, t => Holds(t, s => s.isPowerup));
+            Assert.Empty(Holding(s => s.isPowerup));
             Move("btnLeft");
             Assert.Equal("0", Hero.pathCount.text);
             WaitFor(() => !ft.FirstTimeActive, 6);

@@ -13,18 +13,10 @@ namespace Tests
 {
     public class GameplaySpecialsTests
     {
-        static void Clean(string output)
-        {
-            var bad = output.Split('\n').Where(l => l.StartsWith("[Error]") || l.Contains("Exception:")).ToList();
-            Assert.True(bad.Count == 0, string.Join("\n", bad));
-        }
-
-        static bool Coin(FloorTile t) { return Holds(t, s => s.isPowerup); }
-
-        [Fact] public void Job12_CoinsFillTheBarAndAFullBarRunsThePath() { Clean(IsolatedGame.Run(GetType(), nameof(Coins))); }
-        [Fact] public void Job13_TeamworkChoiceRunsTheChosenHeroAndGivesTheOriginalBack() { Clean(IsolatedGame.Run(GetType(), nameof(Teamwork))); }
-        [Fact] public void Job14_VillainInTheParkRunsAheadWhenNearAndLeavesOutOfView() { Clean(IsolatedGame.Run(GetType(), nameof(Villain))); }
-        [Fact] public void Job15_MissingItemPickedUpCountedSavedAndShown() { Clean(IsolatedGame.Run(GetType(), nameof(MissingItems))); }
+        [Fact] public void Job12_CoinsFillTheBarAndAFullBarRunsThePath() { IsolatedGame.Run(GetType(), nameof(Coins)); }
+        [Fact] public void Job13_TeamworkChoiceRunsTheChosenHeroAndGivesTheOriginalBack() { IsolatedGame.Run(GetType(), nameof(Teamwork)); }
+        [Fact] public void Job14_VillainInTheParkRunsAheadWhenNearAndLeavesOutOfView() { IsolatedGame.Run(GetType(), nameof(Villain)); }
+        [Fact] public void Job15_MissingItemPickedUpCountedSavedAndShown() { IsolatedGame.Run(GetType(), nameof(MissingItems)); }
 
         static void Coins()
         {
