@@ -8,7 +8,7 @@ public class PlayerAudio : MonoBehaviour
     public AudioMetaData walk;
 
     public void PlayWalk() {
-        sound.Play(walk);
+        sound.Play(walk, pitch: 0.3f);
     }
 
     public void StopWalk() {

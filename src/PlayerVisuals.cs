@@ -103,11 +103,11 @@ public class PlayerVisuals : MonoBehaviour
             if (player.powerup.isPowerupActive || _teamwork.isTeamworkActive) {
                 if (isGoingLeft) {
                     if (_isMovingRight) {
-                        player.sound.Play(player.onPowerUpAudio);
+                        player.sound.Play(player.onPowerUpAudio, pitch:0.3f);
                     }
                 } else {
                     if (_isMovingLeft) {
-                        player.sound.Play(player.onPowerUpAudio);
+                        player.sound.Play(player.onPowerUpAudio, pitch:0.3f);
                     }
                 }
             }

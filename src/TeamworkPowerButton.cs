@@ -17,7 +17,7 @@ public class TeamworkPowerButton : MonoBehaviour {
 
 	void OnTouchDown(Vector2 pos)
 	{
-		SoundWrp.instance.Play(audioOnTouch);
+		SoundWrp.instance.Play(audioOnTouch, volMul: 0.3f);
 		
 		switch(hero)
 		{

@@ -474,6 +474,7 @@ public class BehaviourTests : IDisposable
         // Animation events, sent by name to the animated object.
         Find("hero").SendMessage("PlayWalk");
         Assert.True(Playing(walk));
+        Assert.Equal(0.3f, SoundManager.GetPlayingSource(walk).pitch, 3);
         Find("hero").SendMessage("StopWalk");
         Assert.False(Playing(walk));
 

@@ -77,7 +77,9 @@ namespace Tests
             Assert.True(Shown("btnTwCatboy") && Shown("btnTwOwlette") && !Shown("btnTwGekko") && Shown("extraGekko") && !Shown("btnPause"));
             int cleared = Hero.tilesCleared;
             Wait(0.5f);
+            var vo = GameObject.Find("btnTwCatboy").GetComponent<TeamworkPowerButton>().audioOnTouch;
             Tap("btnTwCatboy");
+            Assert.Equal(0.3f, SoundManager.GetPlayingSource(vo).volume, 3);
             Wait(0.5f);
             Assert.False(Shown("heroChoice"));
             Assert.True(Global.hero == Global.Hero.Catboy && Hero == CharacterManager.instance.Player_Catboy && Body(Hero) && !Body(gekko));

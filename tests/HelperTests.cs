@@ -251,8 +251,10 @@ public class HelperTests : IDisposable
         Assert.Equal((2, 2), Size(gpu));
         Assert.Equal(FilterMode.Point, gpu.filterMode);
         Assert.Equal(FilterMode.Bilinear, src.filterMode);
-        Assert.True(gpu.GetPixel(1, 1).r > gpu.GetPixel(0, 1).r && gpu.GetPixel(1, 1).g > gpu.GetPixel(1, 0).g);
+        Near(1 / 3f, gpu.GetPixel(0, 0)); // Point keeps the source's own colours
+        Near(1f, gpu.GetPixel(1, 1));
         Assert.Null(RenderTexture.active);
+        Near(1 / 6f, TextureUtil.ResizeTextureGPU(src, FilterMode.Bilinear, 0.5f).GetPixel(0, 0)); // Bilinear blends them
     }
 
     static (int, int) Size(Texture2D t) { return (t.width, t.height); }

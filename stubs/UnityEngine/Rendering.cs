@@ -1,5 +1,6 @@
 // Stand-in for Unity's rendering-side types: nothing is drawn. Camera keeps orthographic math; renderers, sprites,
-// text meshes and materials keep their values; Texture2D keeps pixels and encodes PNG/JPG; Graphics.Blit copies scaled.
+// text meshes and materials keep their values; Texture2D keeps pixels and encodes PNG/JPG; Graphics.Blit copies scaled,
+// sampled by the source's filter mode.
 using System;
 using System.IO;
 using System.Linq;
@@ -215,7 +216,7 @@ namespace UnityEngine
 
     public static class Graphics
     {
-        /// <summary>A plain scaled copy of the source into the destination (the material's shader is not run); the destination is left active, as in Unity.</summary>
+        /// <summary>A plain scaled copy of the source into the destination, sampled by the source's filter mode (the material's shader is not run); the destination is left active, as in Unity.</summary>
         public static void Blit(Texture source, RenderTexture dest) { Blit(source, dest, (Material)null); }
         public static void Blit(Texture source, RenderTexture dest, Material mat)
         {
@@ -224,7 +225,9 @@ namespace UnityEngine
             if (src == null || dest == null) return;
             for (int y = 0; y < dest.height; y++)
                 for (int x = 0; x < dest.width; x++)
-                    dest.pixels[y * dest.width + x] = src.GetPixelBilinear((x + 0.5f) / dest.width, (y + 0.5f) / dest.height);
+                    dest.pixels[y * dest.width + x] = src.filterMode == FilterMode.Point
+                        ? src.GetPixel(Mathf.FloorToInt((x + 0.5f) * src.width / dest.width), Mathf.FloorToInt((y + 0.5f) * src.height / dest.height))
+                        : src.GetPixelBilinear((x + 0.5f) / dest.width, (y + 0.5f) / dest.height);
         }
     }
 

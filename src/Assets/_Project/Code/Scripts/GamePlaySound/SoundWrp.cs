@@ -114,10 +114,10 @@ namespace Assets._Project.Code.Scripts.GamePlaySound
             powerupCollected.pitch = 1;
         }
 
-        public Coroutine Play(AudioMetaData meta, System.Action callback = null, float callbackDelay = 0.3f)
+        public Coroutine Play(AudioMetaData meta, System.Action callback = null, float callbackDelay = 0.3f, float pitch = 1, float volMul = 1)
         {
             StopAll();
-            return StartCoroutine(CoPlay(meta, callback, callbackDelay));
+            return StartCoroutine(CoPlay(meta, callback, callbackDelay, pitch, volMul));
         }
 
         public Coroutine PlayRandom(AudioMetaData[] metaArray, System.Action callback = null, float callbackDelay = 0.3f)
@@ -135,9 +135,11 @@ namespace Assets._Project.Code.Scripts.GamePlaySound
             SoundManager.Stop(meta, true);
         }
 
-        IEnumerator CoPlay(AudioMetaData meta, System.Action callback, float callbackDelay = 0f)
+        IEnumerator CoPlay(AudioMetaData meta, System.Action callback, float callbackDelay = 0f, float pitch = 1, float volMul = 1)
         {
             AudioSource snd = SoundManager.Play(meta, false);
+            snd.pitch *= pitch;
+            snd.volume *= volMul;
 
             while (snd.isPlaying)
             {
