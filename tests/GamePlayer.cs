@@ -168,13 +168,16 @@ namespace Tests
         /// never is.</summary>
         public static void PlayUntil(Func<bool> done, int maxMoves, Func<FloorTile, bool> goal = null, Func<FloorTile, bool> avoid = null)
         {
-            for (int i = 0; i < maxMoves && Hero.alive && !done(); i++)
-            {
-                if (!TeamworkPower.instance.HeroSelectionModal.activeSelf) { Move(Choose(goal, 8, avoid)); continue; }
-                Tap(Shown("btnTwCatboy") ? "btnTwCatboy" : "btnTwOwlette"); // the teamwork hero choice
-                WaitFor(() => !TeamworkPower.instance.isTeamworkActive, 30);
-            }
+            for (int i = 0; i < maxMoves && Hero.alive && !done(); i++) Step(goal, avoid);
             Xunit.Assert.True(done(), "not reached in " + maxMoves + " moves; alive " + Hero.alive);
+        }
+
+        /// <summary>One move, or the teamwork hero choice when it is open.</summary>
+        static void Step(Func<FloorTile, bool> goal, Func<FloorTile, bool> avoid = null)
+        {
+            if (!TeamworkPower.instance.HeroSelectionModal.activeSelf) { Move(Choose(goal, 8, avoid)); return; }
+            Tap(Shown("btnTwCatboy") ? "btnTwCatboy" : "btnTwOwlette");
+            WaitFor(() => !TeamworkPower.instance.isTeamworkActive, 30);
         }
 
         public static bool Coin(FloorTile t) { return Holds(t, s => s.isPowerup); }
@@ -188,7 +191,7 @@ namespace Tests
         /// <summary>Walks into the nearest obstacle or dead end.</summary>
         public static void Lose()
         {
-            for (int i = 0; i < 200 && Hero.alive; i++) Move(Choose(t => Deadly(t) || DeadEnd(t)));
+            for (int i = 0; i < 200 && Hero.alive; i++) Step(t => Deadly(t) || DeadEnd(t));
         }
     }
 }

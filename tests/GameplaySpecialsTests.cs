@@ -91,7 +91,7 @@ namespace Tests
             Assert.True(Hero.alive && Hero.tilesCleared >= cleared + 6, "the run goes on");
         }
 
-        static int PowerupRuns() { return Output.Split('\n').Count(l => l.Contains("name=powerup_theme")); }
+        static int Heard(string sound) { return Output.Split('\n').Count(l => l.Contains("name=" + sound + " ")); }
 
         static bool Body(Player hero) { return hero.playerVisuals.body.gameObject.activeSelf; }
 
@@ -111,15 +111,18 @@ namespace Tests
             Wait(1);
             Assert.True(villain.anim.HasTrigger("moving") && villain.TileMover.currentTile.mapWorldY > start.mapWorldY, "runs ahead along the path");
             Assert.Contains(villain.TileMover.currentTile, PathFind.instance.pathSmooth);
-            int powerups = PowerupRuns();
+            int powerups = Heard("powerup_theme");
             PlayUntil(() => !villains.villainIsActive, 150, null, Coin);
             Assert.False(villain.gameObject.activeSelf);
-            Assert.True(villain.transform.position.y > Hero.transform.position.y + 5 && PowerupRuns() == powerups, "left out of view, ahead: " + villain.transform.position.y + " hero " + Hero.transform.position.y);
+            Assert.True(villain.transform.position.y > Hero.transform.position.y + 5 && Heard("powerup_theme") == powerups, "left out of view, ahead: " + villain.transform.position.y + " hero " + Hero.transform.position.y);
         }
 
         static void MissingItems()
         {
-            var prefs = Launch();
+            // five items found in an earlier launch: the first item offered is an unfound one
+            var prefs = Path.GetTempFileName();
+            File.WriteAllLines(prefs, Scenes.MissingItemNames.Take(5).Select(k => k + "=1"));
+            Launch(prefs);
             ChooseHero();
             FinishTutorial();
             PlayUntil(() => Holding(s => s.isMissingItem).Count > 0, 40);
@@ -132,6 +135,17 @@ namespace Tests
             Assert.Contains(key + "=1", File.ReadAllText(prefs));
             Assert.Contains("missing_item_new", Output);
             Assert.False(Holds(tile, s => s.isMissingItem));
+
+            // six found now: found items come back, each offered as found once saved, and picked up as old ones
+            System.Func<int> saved = () => Scenes.MissingItemNames.Count(k => PlayerPrefs.GetInt(k, 0) == 1);
+            PlayUntil(() =>
+            {
+                foreach (var m in Holding(s => s.isMissingItem).Select(t => MissingItemManager.instance.items.Single(m => m.uniqueKey == t.tileSpawner.currentSpawnedItem.GetComponent<MissingItem>().uniqueKey)))
+                    Assert.True(m.found == (PlayerPrefs.GetInt(m.uniqueKey, 0) == 1), m.uniqueKey + " offered as found " + m.found);
+                return Heard("missing_item_old") > 0;
+            }, 300, t => Holds(t, s => s.isMissingItem));
+            Assert.Equal(saved() - 5, PlayerStats.MissingItemsCollectedNew);
+            Assert.Equal((PlayerStats.MissingItemsCollectedNew, PlayerStats.MissingItemsCollectedTotal - PlayerStats.MissingItemsCollectedNew), (Heard("missing_item_new"), Heard("missing_item_old")));
 
             // after the run: the Menu's new-items marker, and the missing items screen shows it found
             Lose();

@@ -340,9 +340,10 @@ namespace Example
         }
 
         /// <summary>A FloorTileSpawnItem prefab in the pool.</summary>
-        static FloorTileSpawnItem Item(SpawnPool pool, string name, Action<FloorTileSpawnItem> wire, bool animated = false)
+        static FloorTileSpawnItem Item(SpawnPool pool, string name, Action<FloorTileSpawnItem> wire, bool animated = false, Transform sceneParent = null)
         {
-            var go = Build.Prefab(name);
+            // a prefab, or an active scene object out of view when the scene holds the item itself
+            var go = sceneParent == null ? Build.Prefab(name) : Build.Go(name, sceneParent, new Vector3(0, -1000, 0));
             var sprite = Build.SpriteGo("sprite", go.transform, new Vector3(0, 0.75f, 0), 1.5f);
             var item = go.Add<FloorTileSpawnItem>(i =>
             {
@@ -404,13 +405,12 @@ namespace Example
             }, true);
             // coins
             s.powerups.Add(Item(pool, "coin", i => { i.enableAllThemes = true; i.isPowerup = true; i.makesPlayerLose = false; i.isSafePathFriendly = true; i.consecutiveAllowed = true; i.percentageChangeToSpawn = 100; }));
-            // missing items: the scene's MissingItems (their found state read on Awake), each with a spawner item
-            // prefab that carries a MissingItem of the same key
+            // missing items: one scene object a key, its MissingItem (found state read on Awake, marked on pickup) beside
+            // the spawner item that the pool copies onto the path
             foreach (var key in MissingItemNames)
             {
-                var item = Item(pool, key, i => { i.enableAllThemes = true; i.isMissingItem = true; i.makesPlayerLose = false; i.isSafePathFriendly = true; i.percentageChangeToSpawn = 100; });
-                item.gameObject.Add<MissingItem>(m => { m.uniqueKey = key; m.spawnerItem = item; });
-                missing.items.Add(Build.Go(key, missing.transform).Add<MissingItem>(m => { m.uniqueKey = key; m.spawnerItem = item; }));
+                var item = Item(pool, key, i => { i.enableAllThemes = true; i.isMissingItem = true; i.makesPlayerLose = false; i.isSafePathFriendly = true; i.percentageChangeToSpawn = 100; }, false, missing.transform);
+                missing.items.Add(item.gameObject.Add<MissingItem>(m => { m.uniqueKey = key; m.spawnerItem = item; }));
             }
         }
 
