@@ -411,8 +411,7 @@ public class BehaviourTests : IDisposable
     public void AnimatorCallsDriveStateBehavioursAndEventReceivers()
     {
         Fresh<SoundManager>();
-        AudioMetaData walk = Sound("walk"), thud = Sound("thud"), far = Sound("far"), anywhere = Sound("anywhere");
-        FloorTile under = null, left = null;
+        AudioMetaData thud = Sound("thud"), far = Sound("far"), anywhere = Sound("anywhere");
         Load(() =>
         {
             var cam = Build.Camera(5f);
@@ -423,21 +422,11 @@ public class BehaviourTests : IDisposable
                 c.enabled = false; c.cam = cam; c.camShake = shake; shake.camControl = c;
                 c.TopInView = new Vector3(0, 5); c.BottomInView = new Vector3(0, -5); c.LeftInView = new Vector3(-3, 0); c.RightInView = new Vector3(3, 0);
             });
-            var wrp = Build.Go("stageAndSound").Add<GameWrp>(w => w.gameplayMusic = Sound("music", 10f));
-            var hero = Build.Go("hero", null, typeof(Animator), typeof(SkeletonAnimator));
-            hero.Add<PlayerAudio>(p => { p.sound = wrp; p.walk = walk; });
+            Build.Go("stageAndSound").Add<GameWrp>(w => w.gameplayMusic = Sound("music", 10f));
+            Build.Go("hero", null, typeof(Animator), typeof(SkeletonAnimator));
             Build.Go("near").Add<DynamicAnimAudio>(d => { d.sound = thud; d.addScreenShake = true; });
             Build.Go("away", null, new Vector3(50, 0, 0)).Add<DynamicAnimAudio>(d => d.sound = far);
             Build.Go("anywhere", null, new Vector3(50, 0, 0)).Add<DynamicAnimAudio>(d => { d.sound = anywhere; d.onlyInView = false; });
-
-            Build.Go("pool_level").Add<PathologicalGames.SpawnPool>();
-            var tile = Tile("tile"); under = Tile("under"); left = Tile("left");
-            tile.dynamicTiles.AddRange(new[] { under, left });
-            var obstacle = Build.Go("obstacle", tile.transform, typeof(Animator)).Add<FloorTileSpawnItem>(i => { i.attachedTile = tile; i.anim = i.GetComponent<Animator>(); });
-            obstacle.gameObject.Add<FloorTileDynamic>(f => f._item = obstacle);
-            var player = Build.Go("player");
-            player.SetActive(false);
-            Global.ActivePlayer = player.AddComponent<Player>(); // the hero stands on another tile
         });
 
         // Mecanim state behaviours, called as the animator enters, updates and leaves a state.
@@ -471,13 +460,7 @@ public class BehaviourTests : IDisposable
         ScriptableObject.CreateInstance<ResetToBindPoseOnStateExit>().OnStateExit(animator, state, 0);
         Assert.Equal(1, skeleton.bonesResets); Assert.Equal(2, skeleton.slotsResets);
 
-        // Animation events, sent by name to the animated object.
-        Find("hero").SendMessage("PlayWalk");
-        Assert.True(Playing(walk));
-        Assert.Equal(0.3f, SoundManager.GetPlayingSource(walk).pitch, 3);
-        Find("hero").SendMessage("StopWalk");
-        Assert.False(Playing(walk));
-
+        // Animation events, sent by name to the animated object (the Gameplay play test sends the others by clips).
         var camera = Find("Main Camera").transform;
         Find("near").SendMessage("PlaySound");
         Find("away").SendMessage("PlaySound");
@@ -491,26 +474,5 @@ public class BehaviourTests : IDisposable
         Assert.Equal(0f, camera.position.x);
         Find("near").SendMessage("StopSound");
         Assert.False(Playing(thud));
-
-        Find("obstacle").SendMessage("SetAnimationOn");
-        Assert.True(under.makesPlayerLose && left.makesPlayerLose);
-        Find("obstacle").SendMessage("SetAnimationOff");
-        Assert.False(under.makesPlayerLose || left.makesPlayerLose);
-    }
-
-    /// <summary>A floor tile as the pool's tile prefab holds it: its spawner, its sprites and effects.</summary>
-    static FloorTile Tile(string name)
-    {
-        var go = Build.Go(name);
-        var tile = go.Add<FloorTile>(t =>
-        {
-            t.normal = Build.SpriteGo("normal", go.transform, Vector3.zero);
-            t.topSprite = Build.SpriteGo("top", go.transform, Vector3.zero);
-            t.sides = Build.SpriteGo("sides", go.transform, Vector3.zero);
-            t.effectGlow = Build.Go("glow", go.transform);
-            t.effectTileGlowStatic = Build.Go("glowStatic", go.transform);
-        });
-        go.Add<FloorTileSpawner>(s => s.tile = tile);
-        return tile;
     }
 }

@@ -16,6 +16,7 @@ namespace Tests
         [Fact] public void Job09_RunMovesCountsGeneratesAndDespawns() { IsolatedGame.Run(GetType(), nameof(RunAhead)); }
         [Fact] public void Job10_LosingSavesTheScoreAndShowsTheEndScreen() { IsolatedGame.Run(GetType(), nameof(LoseAndAgain)); }
         [Fact] public void Job16_PauseResumeSoundIdleAndAppPause() { IsolatedGame.Run(GetType(), nameof(Pause)); }
+        [Fact] public void Job21_ClipEventsPlayTheWalkAndTurnAFanDeadly() { IsolatedGame.Run(GetType(), nameof(ClipEvents)); }
 
         static void Tutorial()
         {
@@ -169,6 +170,37 @@ namespace Tests
             Wait(0.5f);
             Run(1);
             Assert.Equal(count + 2, Hero.tilesCleared);
+        }
+
+        static void ClipEvents()
+        {
+            Launch();
+            ChooseHero();
+            FinishTutorial();
+            // the moving clip starts the walk at 0.3 of its pitch, the standing clip stops it when the hero arrives
+            var walk = Hero.GetComponent<PlayerAudio>().walk;
+            Wait(0.5f);
+            Tap(Choose());
+            Wait(0.05f);
+            Assert.Equal(0.3f, SoundManager.GetPlayingSource(walk).pitch, 3);
+            Wait(0.5f);
+            Assert.False(SoundManager.IsPlaying(walk));
+
+            // beside a fan ahead, with another way on (else a deadly fan leaves no safe move), another fan when it is
+            // out of reach: its clip turns its tile deadly and safe again, and the hero who steps on it then loses
+            FloorTile fan = null;
+            System.Func<FloorTile, bool> beside = t => fan != null && !Deadly(t) && new[] { true, false }.Any(left => Next(t, left) == fan && Next(t, !left) != null && !Deadly(Next(t, !left)));
+            for (int i = 0; i < 300 && Hero.alive && !beside(Tile); i++)
+            {
+                if (fan == null || fan.mapWorldY <= Tile.mapWorldY) fan = Holding(s => s.dynamicLoseTileSelf).FirstOrDefault(t => t.mapWorldY > Tile.mapWorldY + 1);
+                Move(Choose(beside, 8, t => Holds(t, s => s.dynamicLoseTileSelf))); // not standing on a fan when it turns on
+            }
+            Assert.True(beside(Tile), "beside a fan; alive " + Hero.alive);
+            WaitFor(() => fan.makesPlayerLose, 4);
+            WaitFor(() => !fan.makesPlayerLose, 4);
+            WaitFor(() => fan.makesPlayerLose, 4);
+            Move(Next(Tile, true) == fan ? "btnLeft" : "btnRight");
+            Assert.True(Tile == fan && !Hero.alive);
         }
     }
 }

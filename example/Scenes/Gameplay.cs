@@ -151,7 +151,7 @@ namespace Example
             // three heroes
             var players = new Dictionary<Global.Hero, Player>();
             foreach (Global.Hero hero in new[] { Global.Hero.Catboy, Global.Hero.Owlette, Global.Hero.Gekko })
-                players[hero] = PlayerGo(hero);
+                players[hero] = PlayerGo(hero, sound);
 
             // the hero choice of the teamwork powerup
             var choice = Build.Go("heroChoice", hud, new Vector3(0, 1, 8));
@@ -272,11 +272,13 @@ namespace Example
         }
 
         /// <summary>One hero: Player, PlayerVisuals (Animator, body, switch effect), Powerup, trail, lose modal and powerup extra.</summary>
-        static Player PlayerGo(Global.Hero hero)
+        static Player PlayerGo(Global.Hero hero, GameSound sound)
         {
             var go = Build.Go("Player_" + hero);
             var body = Build.SpriteGo("body", go.transform, new Vector3(0, 0.5f, 0));
-            var anim = go.Add<Animator>();
+            // the walk sound starts with the moving state's clip and stops with the standing one's
+            var anim = go.Add<Animator>(a => a.runtimeAnimatorController = Controller(Clip(1f, PlayerVisuals.ANIMKEY_MOVING, true, (0f, "PlayWalk")), Clip(1f, PlayerVisuals.ANIMKEY_MOVING, false, (0f, "StopWalk"))));
+            go.Add<PlayerAudio>(p => { p.sound = sound; p.walk = Sfx("walk"); });
             GameObject Child(string name, bool active) { var c = Build.SpriteGo(name, go.transform, Vector3.zero).gameObject; c.SetActive(active); return c; }
             var trail = Child("trail", true);
             var loseModal = Child("loseModal", false);
@@ -365,6 +367,10 @@ namespace Example
         static void FillSpawnItems(FloorTileSpawner s, SpawnPool pool, MissingItemManager missing)
         {
             Action<FloorTileSpawnItem> boundary = i => { i.typeToSpawnOn = Global.FloorTileType.Boundry; };
+            // the clips of the moving obstacles: a car drives by with its sound, a fan turns on and off
+            var car = Controller(Clip(4f, null, true, (0.5f, "PlaySound"), (1f, "SetAnimationOn"), (2f, "SetAnimationOff")));
+            var fan = Controller(Clip(4f, null, true, (1f, "SetAnimationOn"), (3f, "SetAnimationOff")));
+            var carSound = Sfx("car");
             foreach (var side in new[] { "Left", "Right" })
             {
                 bool left = side == "Left";
@@ -373,7 +379,13 @@ namespace Example
                 Themed(pool, left ? s.boundryOnLeft : s.boundryOnRight, "lamp" + side, i => { boundary(i); i.percentageChangeToSpawn = 40; });
                 (left ? s.smallBoundryOnLeft : s.smallBoundryOnRight).Add(Item(pool, "smallBoundry" + side, i => { boundary(i); i.enableAllThemes = true; i.percentageChangeToSpawn = 100; }));
                 Themed(pool, left ? s.boundryOnLeftObstacle : s.boundryOnRightObstacle, "hydrant" + side, i => { boundary(i); i.percentageChangeToSpawn = 30; });
-                Themed(pool, left ? s.dynamicObstacleLeft : s.dynamicObstacleRight, "car" + side, i => { boundary(i); i.percentageChangeToSpawn = 20; AddDynamic(i); }, true);
+                Themed(pool, left ? s.dynamicObstacleLeft : s.dynamicObstacleRight, "car" + side, i =>
+                {
+                    boundary(i);
+                    i.percentageChangeToSpawn = 20;
+                    AddDynamic(i, car);
+                    i.gameObject.Add<DynamicAnimAudio>(d => d.sound = carSound);
+                }, true);
                 // teamwork barrier and icons, smashables
                 (left ? s.barriersOnLeft : s.barriersOnRight).Add(Item(pool, "barrier" + side, i => { i.enableAllThemes = true; i.percentageChangeToSpawn = 100; i.setElevatedTile = true; i.allowedForCleanUp = false; }));
                 (left ? s.teamworkIconLeft : s.teamworkIconRight).Add(Item(pool, "teamwork" + side, i => { i.enableAllThemes = true; i.isTeamwork = true; i.makesPlayerLose = false; i.isSafePathFriendly = true; i.percentageChangeToSpawn = 100; i.allowedForCleanUp = false; }));
@@ -401,7 +413,7 @@ namespace Example
                 i.dynamicLoseTileSelf = true;
                 i.enableAudioInView = true;
                 i.audioMeta = Sfx("fan");
-                AddDynamic(i);
+                AddDynamic(i, fan);
             }, true);
             // coins
             s.powerups.Add(Item(pool, "coin", i => { i.enableAllThemes = true; i.isPowerup = true; i.makesPlayerLose = false; i.isSafePathFriendly = true; i.consecutiveAllowed = true; i.percentageChangeToSpawn = 100; }));
@@ -414,9 +426,24 @@ namespace Example
             }
         }
 
-        static void AddDynamic(FloorTileSpawnItem item)
+        /// <summary>A moving obstacle: its animator's clip calls FloorTileDynamic to make its tiles deadly, then safe.</summary>
+        static void AddDynamic(FloorTileSpawnItem item, RuntimeAnimatorController clips)
         {
+            item.anim.runtimeAnimatorController = clips;
             item.gameObject.Add<FloorTileDynamic>(d => d._item = item);
+        }
+
+        static RuntimeAnimatorController Controller(params AnimationClip[] clips)
+        {
+            return new RuntimeAnimatorController { animationClips = clips };
+        }
+
+        /// <summary>A looping clip with its events, playing always or while a bool parameter has the value given.</summary>
+        static AnimationClip Clip(float length, string whileBool, bool whileValue, params (float time, string function)[] events)
+        {
+            var clip = new AnimationClip { length = length, whileBool = whileBool, whileValue = whileValue };
+            foreach (var e in events) clip.AddEvent(new AnimationEvent { time = e.time, functionName = e.function });
+            return clip;
         }
     }
 }

@@ -1,5 +1,5 @@
 // Stand-in for the Unity player loop: the host (the start) steps frames of 1/60 s through Engine.Step, and this
-// class runs the lifecycle callbacks, coroutines, delayed destroys, scene loads and visibility messages the way
+// class runs the lifecycle callbacks, coroutines, animators, delayed destroys, scene loads and visibility messages the way
 // Unity orders them. It also clones objects for Instantiate and fills serialized fields as Unity's loader does.
 using System;
 using System.Collections;
@@ -18,6 +18,7 @@ namespace UnityEngine
         internal static readonly Scene keepScene = new Scene("DontDestroyOnLoad", -1);
         static readonly List<GameObject> objects = new List<GameObject>();
         static readonly List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
+        internal static readonly List<Animator> animators = new List<Animator>();
         static readonly List<Coroutine> routines = new List<Coroutine>();
         static readonly List<KeyValuePair<float, Object>> destroyQueue = new List<KeyValuePair<float, Object>>();
         static readonly List<MonoBehaviour> deferred = new List<MonoBehaviour>();
@@ -231,6 +232,8 @@ namespace UnityEngine
             foreach (var mb in behaviours.ToArray())
                 if (mb.started && !mb.destroyed && mb.isActiveAndEnabled) Call(mb, "Update", null, false);
             RunRoutines(1);
+            foreach (var a in animators.ToArray())
+                if (!a.destroyed && a.isActiveAndEnabled && !IsAsset(a.gameObject)) a.Advance(Time.deltaTime);
             foreach (var mb in behaviours.ToArray())
                 if (mb.started && !mb.destroyed && mb.isActiveAndEnabled) Call(mb, "LateUpdate", null, false);
             Visibility();
@@ -334,6 +337,7 @@ namespace UnityEngine
                 behaviours.Remove(mb);
             }
             c.destroyed = true;
+            if (c is Animator a) animators.Remove(a);
             if (!(c is Transform)) c.gameObject.components.Remove(c);
         }
 

@@ -1,5 +1,6 @@
 // Stand-in for Unity's audio and animation: AudioSource plays nothing but keeps isPlaying for the clip's length over
-// its pitch in game time; AudioClip.Create makes a silent clip; Animator keeps its parameters (no state machine).
+// its pitch in game time; AudioClip.Create makes a silent clip; Animator keeps its parameters and loops the clips of
+// its controller, sending their animation events (no state machine, no curves).
 using System;
 using System.Collections.Generic;
 
@@ -62,7 +63,28 @@ namespace UnityEngine
         public static bool pause;
     }
 
-    public class RuntimeAnimatorController : Object { }
+    public class RuntimeAnimatorController : Object
+    {
+        public AnimationClip[] animationClips = new AnimationClip[0];
+    }
+
+    public sealed class AnimationEvent
+    {
+        public float time;
+        public string functionName;
+    }
+
+    public class AnimationClip : Object
+    {
+        readonly List<AnimationEvent> _events = new List<AnimationEvent>();
+        public float length = 1f;
+        /// <summary>Stand-in only, in place of a state entered by a condition: when set, the clip plays only while
+        /// this bool parameter of the Animator is whileValue, and starts over each time it turns so.</summary>
+        public string whileBool;
+        public bool whileValue = true;
+        public AnimationEvent[] events { get { return _events.ToArray(); } }
+        public void AddEvent(AnimationEvent e) { _events.Add(e); }
+    }
 
     public struct AnimatorStateInfo
     {
@@ -94,6 +116,27 @@ namespace UnityEngine
         public void Play(string stateName, int layer, float normalizedTime) { }
         public void Rebind() { parameters.Clear(); triggers.Clear(); }
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) { return new AnimatorStateInfo(); }
+
+        [NonSerialized] readonly Dictionary<AnimationClip, float> clipTimes = new Dictionary<AnimationClip, float>();
+        /// <summary>Called each frame by the engine while enabled and active: advances each playing clip as a looping
+        /// state and sends the events passed on the way to this object.</summary>
+        internal void Advance(float deltaTime)
+        {
+            if (runtimeAnimatorController == null) return;
+            foreach (var clip in runtimeAnimatorController.animationClips)
+            {
+                if (clip.whileBool != null && GetBool(clip.whileBool) != clip.whileValue) { clipTimes.Remove(clip); continue; }
+                clipTimes.TryGetValue(clip, out var from);
+                float to = from + deltaTime * speed;
+                for (float start = from; ; start = 0, to -= clip.length)
+                {
+                    foreach (var e in clip.events)
+                        if (e.time >= start && e.time < Math.Min(to, clip.length)) gameObject.SendMessage(e.functionName, SendMessageOptions.DontRequireReceiver);
+                    if (to < clip.length || clip.length <= 0) break;
+                }
+                clipTimes[clip] = to;
+            }
+        }
     }
 
     public abstract class StateMachineBehaviour : ScriptableObject

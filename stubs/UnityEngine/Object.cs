@@ -97,6 +97,7 @@ namespace UnityEngine
             c.gameObject = this;
             c.name = name;
             components.Add(c);
+            if (c is Animator a) Engine.animators.Add(a);
             return c;
         }
 
