@@ -107,11 +107,12 @@ namespace Tests
         }
         static readonly Dictionary<(FloorTile, bool), FloorTile> _next = new Dictionary<(FloorTile, bool), FloorTile>();
 
+        /// <summary>A tile the hero loses on, or a fan's, which may turn deadly under the hero.</summary>
         public static bool Deadly(FloorTile t)
         {
             var spawner = t.tileSpawner;
             return (t.makesPlayerLose && t.isUsedBySpawnRef != null && t.isUsedBySpawnRef.gameObject.activeInHierarchy)
-                || (spawner.currentSpawnedRef != null && spawner.currentSpawnedItem != null && spawner.currentSpawnedItem.makesPlayerLose);
+                || Holds(t, s => s.makesPlayerLose || s.dynamicLoseTileSelf);
         }
 
         public static bool DeadEnd(FloorTile t) { return Next(t, true) == null && Next(t, false) == null; }

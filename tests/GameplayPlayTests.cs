@@ -193,7 +193,7 @@ namespace Tests
             for (int i = 0; i < 300 && Hero.alive && !beside(Tile); i++)
             {
                 if (fan == null || fan.mapWorldY <= Tile.mapWorldY) fan = Holding(s => s.dynamicLoseTileSelf).FirstOrDefault(t => t.mapWorldY > Tile.mapWorldY + 1);
-                Move(Choose(beside, 8, t => Holds(t, s => s.dynamicLoseTileSelf))); // not standing on a fan when it turns on
+                Move(Choose(beside));
             }
             Assert.True(beside(Tile), "beside a fan; alive " + Hero.alive);
             WaitFor(() => fan.makesPlayerLose, 4);
