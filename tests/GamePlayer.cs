@@ -110,7 +110,6 @@ namespace Tests
         /// <summary>A tile the hero loses on, or a fan's, which may turn deadly under the hero.</summary>
         public static bool Deadly(FloorTile t)
         {
-            var spawner = t.tileSpawner;
             return (t.makesPlayerLose && t.isUsedBySpawnRef != null && t.isUsedBySpawnRef.gameObject.activeInHierarchy)
                 || Holds(t, s => s.makesPlayerLose || s.dynamicLoseTileSelf);
         }

@@ -115,7 +115,6 @@ namespace Tests
         [Fact] public void MissingItemsChosenBySectionAndFoundCountAndPickedUpWithTheirSound() { IsolatedGame.Run(GetType(), nameof(MissingItems)); }
         [Fact] public void GekkoSmashesABreakableDuringAPowerupAndLosesOnItWithout() { IsolatedGame.Run(GetType(), nameof(GekkoSmash)); }
 
-
         static void MissingItems()
         {
             var prefs = Launch();

@@ -140,7 +140,7 @@ namespace Tests
             System.Func<int> saved = () => Scenes.MissingItemNames.Count(k => PlayerPrefs.GetInt(k, 0) == 1);
             PlayUntil(() =>
             {
-                foreach (var m in Holding(s => s.isMissingItem).Select(t => MissingItemManager.instance.items.Single(m => m.uniqueKey == t.tileSpawner.currentSpawnedItem.GetComponent<MissingItem>().uniqueKey)))
+                foreach (var m in Holding(s => s.isMissingItem).Select(t => MissingItemManager.instance.items.Single(i => i.uniqueKey == t.tileSpawner.currentSpawnedItem.GetComponent<MissingItem>().uniqueKey)))
                     Assert.True(m.found == (PlayerPrefs.GetInt(m.uniqueKey, 0) == 1), m.uniqueKey + " offered as found " + m.found);
                 return Heard("missing_item_old") > 0;
             }, 300, t => Holds(t, s => s.isMissingItem));
@@ -149,7 +149,7 @@ namespace Tests
 
             // after the run: the Menu's new-items marker, and the missing items screen shows it found
             Lose();
-            int found = Scenes.MissingItemNames.Count(k => PlayerPrefs.GetInt(k, 0) == 1);
+            int found = saved();
             WaitFor(() => Shown("btnAgain"), 5);
             Wait(1);
             Assert.Equal(PlayerStats.MissingItemsCollectedTotal.ToString(), GameObject.Find("txtMissingItemsFound").GetComponent<UnityEngine.UI.Text>().text);

@@ -421,7 +421,7 @@ namespace Example
             // the spawner item that the pool copies onto the path
             foreach (var key in MissingItemNames)
             {
-                var item = Item(pool, key, i => { i.enableAllThemes = true; i.isMissingItem = true; i.makesPlayerLose = false; i.isSafePathFriendly = true; i.percentageChangeToSpawn = 100; }, false, missing.transform);
+                var item = Item(pool, key, i => { i.enableAllThemes = true; i.isMissingItem = true; i.makesPlayerLose = false; i.isSafePathFriendly = true; i.percentageChangeToSpawn = 100; }, sceneParent: missing.transform);
                 missing.items.Add(item.gameObject.Add<MissingItem>(m => { m.uniqueKey = key; m.spawnerItem = item; }));
             }
         }

@@ -76,14 +76,13 @@ namespace UnityEngine
 
     public class AnimationClip : Object
     {
-        readonly List<AnimationEvent> _events = new List<AnimationEvent>();
+        internal readonly List<AnimationEvent> events = new List<AnimationEvent>();
         public float length = 1f;
         /// <summary>Stand-in only, in place of a state entered by a condition: when set, the clip plays only while
         /// this bool parameter of the Animator is whileValue, and starts over each time it turns so.</summary>
         public string whileBool;
         public bool whileValue = true;
-        public AnimationEvent[] events { get { return _events.ToArray(); } }
-        public void AddEvent(AnimationEvent e) { _events.Add(e); }
+        public void AddEvent(AnimationEvent e) { events.Add(e); }
     }
 
     public struct AnimatorStateInfo
