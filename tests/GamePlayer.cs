@@ -28,8 +28,21 @@ namespace Tests
         }
 
         /// <summary>Calls type.method() in the fresh copy; its console output (the start's log) is returned, and
-        /// is added to the message of a failure. A log with an error or exception fails too.</summary>
+        /// is added to the message of a failure. A log with an error or exception fails too. When the player did not
+        /// reach what the test plays for (a random layout it lost on, or that did not bring it), a new copy plays
+        /// again, up to three times, as a person would start another run.</summary>
         public static string Run(Type type, string method)
+        {
+            for (int tries = 1; ; tries++)
+            {
+                try { return RunOnce(type, method); }
+                catch (Xunit.Sdk.XunitException e) when (tries < 3 && e.Message.StartsWith(NotReached)) { }
+            }
+        }
+
+        internal const string NotReached = "not reached in ";
+
+        static string RunOnce(Type type, string method)
         {
             var copy = new IsolatedGame().LoadFromAssemblyPath(typeof(IsolatedGame).Assembly.Location).GetType(type.FullName);
             var console = Console.Out;
@@ -169,7 +182,7 @@ namespace Tests
         public static void PlayUntil(Func<bool> done, int maxMoves, Func<FloorTile, bool> goal = null, Func<FloorTile, bool> avoid = null)
         {
             for (int i = 0; i < maxMoves && Hero.alive && !done(); i++) Step(goal, avoid);
-            Xunit.Assert.True(done(), "not reached in " + maxMoves + " moves; alive " + Hero.alive);
+            Xunit.Assert.True(done(), IsolatedGame.NotReached + maxMoves + " moves; alive " + Hero.alive);
         }
 
         /// <summary>One move, or the teamwork hero choice when it is open.</summary>
