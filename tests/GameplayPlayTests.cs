@@ -190,12 +190,11 @@ namespace Tests
             // out of reach: its clip turns its tile deadly and safe again, and the hero who steps on it then loses
             FloorTile fan = null;
             System.Func<FloorTile, bool> beside = t => fan != null && !Deadly(t) && new[] { true, false }.Any(left => Next(t, left) == fan && Next(t, !left) != null && !Deadly(Next(t, !left)));
-            for (int i = 0; i < 300 && Hero.alive && !beside(Tile); i++)
+            PlayUntil(() =>
             {
                 if (fan == null || fan.mapWorldY <= Tile.mapWorldY) fan = Holding(s => s.dynamicLoseTileSelf).FirstOrDefault(t => t.mapWorldY > Tile.mapWorldY + 1);
-                Move(Choose(beside));
-            }
-            Assert.True(beside(Tile), "beside a fan; alive " + Hero.alive);
+                return beside(Tile);
+            }, 300, beside);
             WaitFor(() => fan.makesPlayerLose, 4);
             WaitFor(() => !fan.makesPlayerLose, 4);
             WaitFor(() => fan.makesPlayerLose, 4);

@@ -142,7 +142,7 @@ namespace Tests
             {
                 foreach (var m in Holding(s => s.isMissingItem).Select(t => MissingItemManager.instance.items.Single(i => i.uniqueKey == t.tileSpawner.currentSpawnedItem.GetComponent<MissingItem>().uniqueKey)))
                     Assert.True(m.found == (PlayerPrefs.GetInt(m.uniqueKey, 0) == 1), m.uniqueKey + " offered as found " + m.found);
-                return Heard("missing_item_old") > 0;
+                return Output.Contains("name=missing_item_old ");
             }, 300, t => Holds(t, s => s.isMissingItem));
             Assert.Equal(saved() - 5, PlayerStats.MissingItemsCollectedNew);
             Assert.Equal((PlayerStats.MissingItemsCollectedNew, PlayerStats.MissingItemsCollectedTotal - PlayerStats.MissingItemsCollectedNew), (Heard("missing_item_new"), Heard("missing_item_old")));
