@@ -317,6 +317,11 @@ public class BehaviourTests : IDisposable
         Timeout.ClearAll();
         Engine.Run(0.5f);
         Assert.Equal(1, fired);
+
+        // A manager that a scene holds goes with the scene; the next read makes a new one.
+        Load(() => Build.Go("held").Add<SessionManager>());
+        Load(() => { });
+        Assert.NotNull(SessionManager.Instance);
     }
 
     [Fact]

@@ -176,6 +176,7 @@ namespace Tests
             sound.stop(music);
             Assert.False(sound.isPlaying(music));
             Assert.Null(sound.getPlayingSource("Sounds/Music/menu_music"));
+            sound.fade(music); sound.fadeOut(music); sound.stopFade(music); // its clip is no longer loaded: nothing to fade
             keep.ForEach(g => g.SetActive(false));
         }
 
@@ -250,7 +251,9 @@ namespace Tests
             var keep = new List<GameObject>();
             var dir = Path.Combine(Path.GetTempPath(), "frontend-videos-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(dir);
-            File.WriteAllText(Path.Combine(dir, "__listing.txt"), "hd_intro.mp4\nintro.mp4\nhd_nosuchvideo.mp4\nsd_intro.mp4");
+            File.WriteAllText(Path.Combine(dir, "__listing.txt"), "hd_intro.mp4\nintro.mp4\nhd_nosuchvideo.mp4\nuhd_intro.mp4\nsd_intro.mp4");
+            var culture = System.Globalization.CultureInfo.CurrentCulture;
+            System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("tr-TR"); // where "I" lowers to a dotless i
             using (Watch())
             {
                 var videos = Kept<VideoManager>(keep, "VideoManagerRules");
@@ -262,6 +265,7 @@ namespace Tests
                 Assert.Equal(new[] { StreamQuality.HD, StreamQuality.SD }, intro.streams.Select(s => s.quality));
                 Assert.Equal(Path.Combine(dir, "sd_intro.mp4"), videos.getStreamMeta(StreamingVideo.Intro, StreamQuality.SD).path);
                 Assert.Null(videos.getMeta(StreamingVideo.Intro_Snowman));
+                Assert.Equal("assets/scenes/intro.unity3d", new SceneMeta(GameScenes.Scene.Intro).Bundle);
 
                 var none = Kept<VideoManager>(keep, "VideoManagerNoListing");
                 none.streamingVideoRootFolder = Path.Combine(dir, "missing");
@@ -269,6 +273,7 @@ namespace Tests
                 Assert.True(Logged("[Error] Could not load __listing.txt"));
                 Assert.Null(none.getMeta(StreamingVideo.Intro));
             }
+            System.Globalization.CultureInfo.CurrentCulture = culture;
             Directory.Delete(dir, true);
             keep.ForEach(g => g.SetActive(false));
         }
@@ -328,7 +333,8 @@ namespace Tests
                     Engine.Run(1f);
                     var player = UnityEngine.Object.FindObjectOfType<MediaPlayerCtrl>();
                     Assert.Equal(MediaPlayerCtrl.MEDIAPLAYER_STATE.PLAYING, player.GetCurrentState());
-                    Assert.EndsWith("sd_intro.mp4", player.m_strFileName);
+                    Assert.EndsWith("hd_intro.mp4", player.m_strFileName); // the screen's shorter side is 720
+                    Assert.True(Logged("[AssetBundleManager] no bundle assets/scenes/intro.unity3d here; level Intro loads by name"));
                     Input.Tap(new Vector2(360, 640));
                     Engine.Run(0.2f);
                     // The first boot's video is not skippable: it ends after its length.

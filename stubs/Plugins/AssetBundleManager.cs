@@ -42,6 +42,7 @@ public class AssetBundleManager : MonoBehaviour
 
     public static AssetBundleLoadOperation LoadLevelAsync(string assetBundleName, string levelName, bool isAdditive)
     {
+        Debug.Log("[AssetBundleManager] no bundle " + assetBundleName + " here; level " + levelName + " loads by name");
         return new AssetBundleLoadLevelOperation(levelName, isAdditive);
     }
 

@@ -30,8 +30,7 @@ namespace Assets.QuareLio {
         {
             get
             {
-                // Once any instance of this T has been destroyed, every later read returns null
-                // and no new object is made.
+                // Once the application quits, every later read returns null and no new object is made.
                 if(applicationIsQuitting) {
                     Debug.LogWarning("[Singleton] Instance '"+ typeof(T) +
                         "' already destroyed on application quit." +
@@ -77,9 +76,9 @@ namespace Assets.QuareLio {
         }
         private static T instance;
 
-        public void OnDestroy()
+        public void OnApplicationQuit()
         {
-            // Set when any instance of this T is destroyed, not only when the application quits.
+            // Set when the application quits, not when an instance of this T is destroyed.
             applicationIsQuitting = true;
         }
     }

@@ -34,9 +34,9 @@ namespace Assets.QuareLio.AssetBundle {
 		}
 
 		protected IEnumerator CoInitialize( bool useAssetBundles = true){
-			_useAssetBundles = useAssetBundles;
-			if ( useAssetBundles){
-				string platformFolderForAssetBundles = AssetBundleUtil.GetPlatformFolderForAssetBundles(Application.platform);
+			string platformFolderForAssetBundles = AssetBundleUtil.GetPlatformFolderForAssetBundles(Application.platform);
+			_useAssetBundles = useAssetBundles && platformFolderForAssetBundles != null;
+			if ( _useAssetBundles){
 				string relativePath = AssetBundleUtil.GetRelativeAssetsPath();
 				AssetBundleManager.BaseDownloadingURL = relativePath + kAssetBundlesPath + platformFolderForAssetBundles + "/";
 				Debug.Log("[SceneLoader] AssetBundleManager.BaseDownloadingURL: "+AssetBundleManager.BaseDownloadingURL);
@@ -77,10 +77,9 @@ namespace Assets.QuareLio.AssetBundle {
 		{
 			Debug.Log( string.Format("[SceneLoader] Loading Scene: " +
 				"assetBundleName={0} | levelName={1} | isAdditive={2} || useAssetBundles={3}", assetBundleName, levelName, isAdditive, _useAssetBundles) );
-			// Bundle loading needs both the flag and an existing file at assetBundleName, taken as
-			// a path relative to the working directory; if either is missing, the scene is loaded
-			// by name from the built-in scene list.
-			if ( _useAssetBundles && File.Exists( assetBundleName ) )
+			// Bundle loading needs the flag; without it, the scene is loaded by name from the
+			// built-in scene list.
+			if ( _useAssetBundles )
 			{
 				var request = AssetBundleManager.LoadLevelAsync(assetBundleName, levelName, isAdditive);
 				if (request == null)

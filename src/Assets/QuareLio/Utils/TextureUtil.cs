@@ -55,6 +55,7 @@ namespace Assets.QuareLio.Utils {
             // The active target is cleared before the render texture is destroyed, so nothing
             // still points at it.
             UnityEngine.Object.DestroyImmediate(renderTarget);
+            UnityEngine.Object.DestroyImmediate(mat);
 
             pSource.filterMode = lastFilterMode;
 

@@ -8,7 +8,7 @@ using System.Collections;
 using UnityEngine;
 
 namespace Assets._Project.Code.Scripts.App.Managers {
-    public class FacebookManager : QuareLio.Singleton<SessionManager>, IManager {
+    public class FacebookManager : QuareLio.Singleton<FacebookManager>, IManager {
 
         public IEnumerator Initialize() {
             if(FB.IsInitialized == false) {

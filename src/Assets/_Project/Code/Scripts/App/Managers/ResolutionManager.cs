@@ -47,11 +47,15 @@ namespace Assets._Project.Code.Scripts.App.Managers
             for (int i = 0; i < packs.Count; i++)
             {
                 PackMeta meta = packs[i];
-                // A nonzero Android threshold overwrites threshold in the shared list entry on
-                // every platform, before uniqueness is checked.
-                if (meta.thresholdAndroid != 0)
+                // On Android or iOS, a nonzero threshold of that platform overwrites threshold in
+                // the shared list entry, before uniqueness is checked.
+                if (Application.platform == RuntimePlatform.Android && meta.thresholdAndroid != 0)
                 {
                     meta.threshold = meta.thresholdAndroid;
+                }
+                else if (Application.platform == RuntimePlatform.IPhonePlayer && meta.thresholdIOS != 0)
+                {
+                    meta.threshold = meta.thresholdIOS;
                 }
 
                 // Duplicates throw, ending Initialize before ActivePack is set; thresholds are

@@ -16,7 +16,7 @@ namespace Assets._Project.Code.Scripts.App.Managers
     {
       Scene = scene;
       Name = System.Enum.GetName(typeof(SceneManager.Scene), scene);
-      Bundle = string.Format("assets/scenes/{0}.unity3d", Name.ToLower());
+      Bundle = string.Format("assets/scenes/{0}.unity3d", Name.ToLowerInvariant());
     }
   }
 }

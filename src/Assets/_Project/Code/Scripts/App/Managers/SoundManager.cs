@@ -55,7 +55,7 @@ namespace Assets._Project.Code.Scripts.App.Managers
             // Load the clip into memory if it isn't already
             if(!_clips.ContainsKey(path)) _clips.Add(path, Resources.Load<AudioClip>(path));
 
-            return play(_clips[path], group, volume, pitch, delay, loop, stopPrevious, stopOthers, false);
+            return play(_clips[path], group, volume, pitch, delay, loop, stopPrevious, stopOthers, autoDispose);
         }
 
         public AudioSource play(AudioClip clip, SndGrp group, float volume = 1.0f, float pitch = 1.0f, float delay = 0, 
@@ -142,6 +142,7 @@ namespace Assets._Project.Code.Scripts.App.Managers
 
         public void stop(AudioSource source, bool disposeClip = true)
         {
+            AudioClip clip = (source != null) ? source.clip : null;
             if(source != null)
             {
                 if(source.isPlaying)
@@ -151,7 +152,7 @@ namespace Assets._Project.Code.Scripts.App.Managers
                 source.time = 0;
                 source.clip = null;
             }
-            if(disposeClip) dispose(source);
+            if(disposeClip) dispose(clip);
         }
 
         public void stopAll()
@@ -239,8 +240,8 @@ namespace Assets._Project.Code.Scripts.App.Managers
 
         public void dispose(AudioSource source)
         {
-            stop(source, false);
             if(source != null) dispose(source.clip);
+            stop(source, false);
         }
 
         public void flush()
@@ -298,6 +299,8 @@ namespace Assets._Project.Code.Scripts.App.Managers
 
         public void fade(string path, float endVolume = 0, float duration = 0.5f, Action<AudioSource> onComplete = null)
         {
+            if(!_clips.ContainsKey(path)) return;
+
             var clip = _clips[path];
             fade(clip, endVolume, duration, onComplete);
         }
@@ -338,6 +341,8 @@ namespace Assets._Project.Code.Scripts.App.Managers
 
         public void fadeOut(string path, float duration = 0.5f, bool disposeClip = true, Action<AudioSource> onComplete = null)
         {
+            if(!_clips.ContainsKey(path)) return;
+
             var clip = _clips[path];
             fadeOut(clip, duration, disposeClip, onComplete);
         }
@@ -374,6 +379,8 @@ namespace Assets._Project.Code.Scripts.App.Managers
 
         public void stopFade(string path)
         {
+            if(!_clips.ContainsKey(path)) return;
+
             var clip = _clips[path];
             stopFade(clip);
         }
@@ -617,13 +624,13 @@ namespace Assets._Project.Code.Scripts.App.Managers
             Instance.stopAll(group);
         }
 
-        public void StopAll(AudioClip exceptClip)
+        public static void StopAll(AudioClip exceptClip)
         {
             if(applicationIsQuitting) return;
             Instance.stopAll(exceptClip);
         }
 
-        public void StopAll(SndGrp group, AudioClip exceptClip)
+        public static void StopAll(SndGrp group, AudioClip exceptClip)
         {
             if(applicationIsQuitting) return;
             Instance.stopAll(group, exceptClip);

@@ -28,7 +28,7 @@ namespace Assets._Project.Code.Scripts.App.Managers
 		public GameObject target;
 		public bool autoDestroy = true;
 
-		public string ToString()
+		public override string ToString()
 		{
 			return string.Format("[VideoPlayerOptions id={0} | scaleMode={1} | camera={2} | fullscreen={3}, autoPlay={4} | loop={5} | skippable={6} | ignoreSkipDelay={7} | target={8}]", id, scaleMode, camera, fullscreen, autoPlay, loop, skippable, ignoreSkipDelay, target);
 		}
@@ -45,7 +45,7 @@ namespace Assets._Project.Code.Scripts.App.Managers
 			this.id = id;
 		}
 
-		public string ToString()
+		public override string ToString()
 		{
 			string streamsStr = string.Empty;
 			foreach (StreamMeta meta in streams)
@@ -66,7 +66,7 @@ namespace Assets._Project.Code.Scripts.App.Managers
 			this.path = path;
 		}
 
-		public string ToString()
+		public override string ToString()
 		{
 			return string.Format("[StreamMeta quality={0} | path={1}]", quality, path);
 		}
@@ -107,7 +107,7 @@ namespace Assets._Project.Code.Scripts.App.Managers
 			// 1. CACHE VIDEO ENUMS
 
 			List<StreamingVideo> videoEnums = new List<StreamingVideo>(EnumUtils.GetValues<StreamingVideo>());
-			List<string> videoEnumStrs = new List<string>(EnumUtils.GetStringValues<StreamingVideo>()).ConvertAll(d => d.ToLower());
+			List<string> videoEnumStrs = new List<string>(EnumUtils.GetStringValues<StreamingVideo>()).ConvertAll(d => d.ToLowerInvariant());
 			
 			// 2. CACHE QUALITY ENUMS
 			
@@ -116,7 +116,7 @@ namespace Assets._Project.Code.Scripts.App.Managers
 
 			// 2a. SET RESOLUTION LEVEL
 
-			_preferedQuality = (StreamQuality)(System.Math.Min(Screen.width, Screen.height) >= 720f ? StreamQuality.SD : StreamQuality.HD);
+			_preferedQuality = (StreamQuality)(System.Math.Min(Screen.width, Screen.height) >= 720f ? StreamQuality.HD : StreamQuality.SD);
 
 			// 3. LOAD MANIFEST
 
@@ -156,11 +156,11 @@ namespace Assets._Project.Code.Scripts.App.Managers
 				fileSplit.RemoveAt(0);
 
 				int qualityEnumIndex = qualityEnumStrs.IndexOf(quality);
-				if (qualityEnumIndex == -1) Debug.LogError(string.Format("Video doesn't have correct name format/quality. Please ensure videos are labelled as follows: <quality>_<name>. Video path={0}", file));
+				if (qualityEnumIndex == -1) { Debug.LogError(string.Format("Video doesn't have correct name format/quality. Please ensure videos are labelled as follows: <quality>_<name>. Video path={0}", file)); continue; }
 				
 				// 5c. NAME/DESC/CAPTION/... ENUM - 2
 
-				string name = string.Join("_", fileSplit.ToArray()).ToLower();
+				string name = string.Join("_", fileSplit.ToArray()).ToLowerInvariant();
 
 				int videoEnumIndex = videoEnumStrs.IndexOf(name);
 				if (videoEnumIndex == -1) Debug.LogError(string.Format("Video doesn't have matching StreamingVideo Enum. Please add it. Video path={0}", file));
@@ -238,7 +238,7 @@ namespace Assets._Project.Code.Scripts.App.Managers
 			UnityEngine.Debug.Log(string.Format("[VideoManager] Creating video player with options={0} | videoPath={1}", options.ToString(), videoPath));
 
 			// device specific fallback
-			if (SystemInfo.deviceModel.ToLower().Contains("hisense"))
+			if (SystemInfo.deviceModel.ToLowerInvariant().Contains("hisense"))
 			{
 				UnityEngine.Debug.Log("[VideoManager] Overriding for shitty device, using unity's 'handheld' player. Forcing AspectFit for compatibility.");
 
@@ -432,7 +432,10 @@ namespace Assets._Project.Code.Scripts.App.Managers
 				if(((Input.touchSupported && Input.touches.Length > 0) || Input.GetMouseButton(0)))
 				{
 					if (_currentFullscreenController.GetSeekPosition()/1000 >= _currentFullscreenOptions.ignoreSkipDelay)
+					{
 						_currentFullscreenController.OnEnd();
+						_currentFullscreenOptions = null;
+					}
 				}
 			}
 		}
