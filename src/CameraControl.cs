@@ -204,7 +204,6 @@ public class CameraControl : MonoBehaviour
             return;
         }
 
-        _runZoomAllowed = false;
         _runZoomInProgress = false;
         SmoothZoomTo(_zoomBeforeProgress);
     }

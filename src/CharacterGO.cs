@@ -15,14 +15,14 @@ public class CharacterGO : MonoBehaviour {
     void OnEnable() {
         if (TeamworkPower.instance != null)
         {
-            if (TeamworkPower.instance.originalHero == Global.Hero.Catboy) elements[0].SetActive(true);
-            if (TeamworkPower.instance.originalHero == Global.Hero.Owlette) elements[1].SetActive(true);
-            if (TeamworkPower.instance.originalHero == Global.Hero.Gekko) elements[2].SetActive(true);
+            elements[0].SetActive(TeamworkPower.instance.originalHero == Global.Hero.Catboy);
+            elements[1].SetActive(TeamworkPower.instance.originalHero == Global.Hero.Owlette);
+            elements[2].SetActive(TeamworkPower.instance.originalHero == Global.Hero.Gekko);
         } else
         {
-            if (Global.hero == Global.Hero.Catboy) elements[0].SetActive(true);
-            if (Global.hero == Global.Hero.Owlette) elements[1].SetActive(true);
-            if (Global.hero == Global.Hero.Gekko) elements[2].SetActive(true);
+            elements[0].SetActive(Global.hero == Global.Hero.Catboy);
+            elements[1].SetActive(Global.hero == Global.Hero.Owlette);
+            elements[2].SetActive(Global.hero == Global.Hero.Gekko);
         }
     }
 

@@ -307,7 +307,7 @@ public class FloorTile : MonoBehaviour {
 		{
 			type = newType;
 			
-			apply();
+			apply(true);
 		}		
 	}
 

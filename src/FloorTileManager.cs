@@ -107,7 +107,7 @@ public class FloorTileManager : MonoBehaviour {
         if(point == null) {
             return null;
         }
-        return GetTileByWorldMapIndex(list, point.mapX + xAdjust, point.mapWorldY - 1);
+        return GetTileByWorldMapIndex(list, point.mapWorldX + xAdjust, point.mapWorldY - 1);
     }
 
     public FloorTile getTileAbove(List<FloorTile> list, FloorTile point, int xAdjust = 0) {

@@ -260,11 +260,11 @@ public class FloorTileSpawner : MonoBehaviour
     {
         if(tile.isOnLeftSide)
         {
-            return getFilteredList(smallBoundryOnLeft).PickRandom();
+            return getFilteredList(smallBoundryOnLeft).DefaultIfEmpty().PickRandom();
         }
         else
         {
-            return getFilteredList(smallBoundryOnRight).PickRandom();
+            return getFilteredList(smallBoundryOnRight).DefaultIfEmpty().PickRandom();
         }
     }
 
@@ -317,6 +317,7 @@ public class FloorTileSpawner : MonoBehaviour
             {
                 safeTiles.tileSpawner.ResetSpawning();
             }
+            safeTileCheckForLose.Clear();
         }
 
         if (currentSpawnedRef != null)
@@ -448,7 +449,7 @@ public class FloorTileSpawner : MonoBehaviour
                             if (chosenItem.typeToSpawnOn == Global.FloorTileType.Boundry)
                             {
                                 currentSpawnedItem = getSmallBoundry();
-                                if (checkAndSetTileRequired(currentSpawnedItem))
+                                if (currentSpawnedItem != null && checkAndSetTileRequired(currentSpawnedItem))
                                 {
                                     SpawnChosen(currentSpawnedItem);
                                 }
@@ -769,12 +770,12 @@ public class FloorTileSpawner : MonoBehaviour
 
         if (tileToCheck.dynamicLoseTileTopRight)
         {
-            addToDynamicList(_tileManager.getTileBelowWorld(_tileManager.tilesAddOnNew, tile, -1));
+            addToDynamicList(_tileManager.getTileAboveWorld(_tileManager.tilesAddOnNew, tile, 1));
         }
 
         if (tileToCheck.dynamicLoseTileTopLeft)
         {
-            addToDynamicList(_tileManager.getTileBelowWorld(_tileManager.tilesAddOnNew, tile, 0));
+            addToDynamicList(_tileManager.getTileAboveWorld(_tileManager.tilesAddOnNew, tile, 0));
         }
 
         if (tileToCheck.dynamicLoseTileSelf)

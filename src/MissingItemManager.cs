@@ -42,7 +42,7 @@ public class MissingItemManager : MonoBehaviour
         {
             if (adjuster.actions.countSectionsGenerated <= 5 || (adjuster.actions.countSectionsGenerated % 3) == 0)
             {
-                if (_foundCounterSpawned >= 5)
+                if (_foundCounterSpawned >= 5 && getTotalItemsFound() < items.Count)
                 {
                     if (Random.Range(1, 100) < 50)
                     {

@@ -377,8 +377,8 @@ public class Player : MonoBehaviour
     }
 
     void RunIntroComplete() {
+        _runInBusy = false;
         if (enableFirstTimeUserJourney) {
-            _runInBusy = false;
             firstTime.EnableFirstTime(false);
         }
     }

@@ -28,7 +28,7 @@ public class SpriteAlphaPulse : MonoBehaviour
 
     void Start()
     {
-        if (onStart)
+        if (onStart && !onEnable)
         {
             Pulse();
         }

@@ -4,7 +4,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using Assets._Project.Code.Scripts.App.Managers;
 using Assets._Project.Code.Scripts.App.Managers.Sound;
 using Assets._Project.Code.Scripts.Utils;
@@ -47,13 +46,6 @@ static class Stage
         UnityEngine.SceneManagement.SceneManager.LoadScene(name);
         Engine.Step();
         Engine.Step();
-    }
-
-    /// <summary>The shared instance of a manager, as a fresh process has it (another test may have destroyed one).</summary>
-    public static T Fresh<T>() where T : Singleton<T>
-    {
-        typeof(Singleton<T>).GetField("applicationIsQuitting", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, false);
-        return Singleton<T>.Instance;
     }
 
     public static AudioMetaData Sound(string name, float seconds = 0.2f) { return new AudioMetaData { clip = Build.Clip(name, seconds) }; }
@@ -284,6 +276,12 @@ public class BehaviourTests : IDisposable
         Assert.Equal(1, inboxC.done); // GOEvents on enable
         Assert.Null(Find("toggled")); Assert.Equal(new[] { "owlette" }, new[] { "catboy", "owlette", "gekko" }.Where(n => Find(n) != null));
         Assert.Single(Enumerable.Range(0, 4), i => Find("pick" + i) != null);
+        var heroGo = Find("hero");
+        heroGo.SetActive(false);
+        Global.hero = Global.Hero.Gekko; // re-enabled after the hero changed: only the new hero shows
+        heroGo.SetActive(true);
+        Global.hero = hero;
+        Assert.Equal(new[] { "gekko" }, new[] { "catboy", "owlette", "gekko" }.Where(n => Find(n) != null));
         Assert.NotNull(Find("step0")); Assert.Null(Find("step1"));
 
         Time.timeScale = 0f; // real-time life runs on, scaled life waits
@@ -306,7 +304,6 @@ public class BehaviourTests : IDisposable
         Assert.Equal(90f, moved.transform.localEulerAngles.z, 1);
 
         int fired = 0;
-        Fresh<Timeout>();
         var cleared = Timeout.Set(() => fired += 10, 0.2f);
         Timeout.Set(() => fired++, 0.2f);
         Timeout.Clear(cleared);
@@ -375,7 +372,6 @@ public class BehaviourTests : IDisposable
     [Fact]
     public void SoundTriggersPlayAndStopTheirSounds()
     {
-        Fresh<SoundManager>();
         AudioMetaData onEnable = Sound("trigger"), visible = Sound("visible"), hidden = Sound("hidden"),
             audio = Sound("audioOnEnable", 5f), loop = Sound("loop"), util = Sound("util"), once = Sound("once");
         Load(() =>
@@ -415,7 +411,6 @@ public class BehaviourTests : IDisposable
     [Fact]
     public void AnimatorCallsDriveStateBehavioursAndEventReceivers()
     {
-        Fresh<SoundManager>();
         AudioMetaData thud = Sound("thud"), far = Sound("far"), anywhere = Sound("anywhere");
         Load(() =>
         {

@@ -7,7 +7,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using Assets._Project.Code.Scripts.App;
 using Assets._Project.Code.Scripts.App.Managers;
 using Assets._Project.Code.Scripts.App.Managers.AssetSwitch;
@@ -56,11 +55,6 @@ namespace Tests
 
         static void Drain(IEnumerator routine) { while (routine.MoveNext()) { } }
 
-        static void Fresh<T>() where T : Singleton<T>
-        {
-            typeof(Singleton<T>).GetField("applicationIsQuitting", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, false);
-        }
-
         [Fact]
         public void PackThresholdsAreStrictWithHdAbove200()
         {
@@ -91,7 +85,6 @@ namespace Tests
             var canvas = new GameObject("Canvas", typeof(RectTransform));
             var snd = new GameObject("sound").AddComponent<Assets._Project.Code.Scripts.Profile.SoundWrp>();
             snd.buttonPress = new AudioMetaData { clip = Build.Clip("buttonPress", 0.2f) };
-            Fresh<SoundManager>();
             var dialog = Scenes.GrownUpsDialog(canvas.transform, snd);
             var buttons = dialog.GetComponentsInChildren<Button>(true);
             void Press(string name) { EventSystem.Press(buttons.First(b => b.name == name).gameObject); Engine.Step(); }
@@ -239,7 +232,6 @@ namespace Tests
                 {
                     ResolutionManager.ActivePack = pack;
                     UnityEngine.Object.DestroyImmediate(bootGo);
-                    Fresh<TextureManager>();
                 }
             }
             keep.ForEach(g => g.SetActive(false));
@@ -286,9 +278,6 @@ namespace Tests
             File.Delete(prefs);
             PlayerPrefs.UseFile(prefs);
             Scenes.Register();
-            Fresh<GameScenes>();
-            Fresh<VideoManager>();
-            Fresh<EnvironmentManager>();
             void RunWhileLoading() { do Engine.Step(); while (GameScenes.IsLoading); }
             var watch = Watch();
             try

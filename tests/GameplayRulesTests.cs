@@ -22,7 +22,7 @@ namespace Tests
                 for (int x = 0; x < 5; x++)
                 {
                     var t = Build.Prefab("tile").AddComponent<FloorTile>();
-                    t.mapX = x; t.mapY = y; t.mapWorldX = x; t.mapWorldY = y + 10;
+                    t.mapX = x; t.mapY = y; t.mapWorldX = x + 5; t.mapWorldY = y + 10;
                     tiles.Add(t);
                 }
             FloorTile At(int x, int y) { return tiles.Single(t => t.mapX == x && t.mapY == y); }
@@ -40,6 +40,7 @@ namespace Tests
             Assert.Same(At(2, 0), manager.getTileBelowWorld(tiles, odd));
             Assert.Same(At(1, 1), manager.getLeftTileWorld(tiles, odd));
             Assert.Same(At(3, 1), manager.getRightTileWorld(tiles, odd));
+            Assert.Same(At(2, 1), manager.getTileBelowSimple(tiles, even));
             Assert.Null(manager.getLeftTile(tiles, At(0, 2)));
             Assert.Null(manager.getTileAbove(tiles, At(2, 3)));
             Assert.Null(manager.getTileAbove(tiles, null));
@@ -76,9 +77,38 @@ namespace Tests
             Assert.Equal(3, PlayerStats.UpdateMissingItemHighscore());
         }
 
+        [Fact]
+        public void RunZoomStaysAllowedAfterAStopWithNoZoomToUndo()
+        {
+            var cam = Build.Prefab("camera").AddComponent<Camera>();
+            var control = cam.gameObject.Add<CameraControl>(c => c.cam = cam);
+            var saved = Global.ActivePlayer;
+            Global.ActivePlayer = Build.Prefab("hero").AddComponent<Player>();
+            try
+            {
+                control.StopRunZoom(); // before any run zoom
+                control.AddRunZoom(1f);
+                Assert.True(LeanTween.isTweening(control.gameObject), "the run zoom starts");
+            }
+            finally { LeanTween.cancel(control.gameObject); Global.ActivePlayer = saved; }
+        }
+
         [Fact] public void DifficultyStepsAt5_200_800And1500TilesCleared() { IsolatedGame.Run(GetType(), nameof(Difficulty)); }
         [Fact] public void PlayerLosesWithNoWayOnOrADeadlyObstacleButNotOnATeamworkItem() { IsolatedGame.Run(GetType(), nameof(LoseChecks)); }
         [Fact] public void ThreeWrongWayTapsShowTheOtherHint() { IsolatedGame.Run(GetType(), nameof(WrongWay)); }
+        [Fact] public void WithoutTheTutorialTheHeroMovesAfterTheIntroRun() { IsolatedGame.Run(GetType(), nameof(NoTutorial)); }
+
+        static void NoTutorial()
+        {
+            Launch();
+            Tap("btnCatboy");
+            WaitFor(() => Hero != null && Tile != null, 15);
+            Hero.enableFirstTimeUserJourney = false; // a round without the first-time journey
+            Wait(6);
+            var from = Tile;
+            Move(Choose());
+            Assert.True(Tile.mapWorldY > from.mapWorldY, "moved on from the intro run's tile");
+        }
 
         static void Difficulty()
         {

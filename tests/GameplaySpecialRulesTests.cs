@@ -166,6 +166,8 @@ namespace Tests
             Assert.True(New() && PlayerStats.NewMissingItemsCollected && fresh.GetComponent<MissingItem>().found, "new sound");
             Assert.Equal(1, PlayerPrefs.GetInt(key, 0));
             Assert.Contains(key + "=1", File.ReadAllLines(prefs));
+            Find(items.Count); // with every item found, a found one comes where an unfound one would
+            for (int i = 0; i < 20; i++) Assert.True(Found(At(9)), "all found");
         }
 
         static void GekkoSmash()

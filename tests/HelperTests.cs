@@ -262,7 +262,6 @@ public class HelperTests : IDisposable
     [Fact]
     public void ButtonsTweenSpeakThenActOnceAtATime()
     {
-        Stage.Fresh<SoundManager>();
         AudioMetaData vo = Stage.Sound("vo", 0.5f), canvasVo = Stage.Sound("canvasVo", 0.5f);
         var eventVo = ScriptableObject.CreateInstance<AudioMetaDataSO>();
         eventVo.data = Stage.Sound("eventVo", 0.5f);
