@@ -92,6 +92,7 @@ public class BehaviourTests : IDisposable
             TweenGo("bob", GOTween.Type.BobUpAndDown, new Vector3(0, 5, 0));
             TweenGo("onStart", GOTween.Type.MoveInFromTop, Vector3.zero, t => { t.onEnable = false; t.onStart = true; });
             TweenGo("exit", GOTween.Type.MoveInFromRight, Vector3.zero, t => { t.onEnable = false; t.onDisable = true; t.stopOnDisable = false; t.disableTweenValue = 4; t.disableDuration = 0.5f; });
+            TweenGo("exitStop", GOTween.Type.MoveInFromRight, Vector3.zero, t => { t.onEnable = false; t.onDisable = true; t.disableTweenValue = 4; t.disableDuration = 0.5f; });
             Build.SpriteGo("pulse", null, Vector3.zero).gameObject.Add<SpriteAlphaPulse>(p => { p.from = 1; p.to = 0; p.time = 0.5f; p.loops = 1; p.onStart = false; p.disableOnComplete = true; });
             Build.Go("spin").Add<Rotate>(r => { r.rotateZ = true; r.rotateSpeed = 90; });
         });
@@ -111,15 +112,16 @@ public class BehaviourTests : IDisposable
         Assert.Null(Find("pulse")); // faded out and back, then switched itself off
         Assert.Equal(135f, Find("spin").transform.localEulerAngles.z - turned, 0);
 
-        // Disabling plays the exit tween; with stopOnDisable the bob stops at its rest pose.
+        // Disabling plays the exit tween (with stopOnDisable too); with stopOnDisable the bob stops at its rest pose.
         var exit = Find("exit");
         exit.SetActive(false);
+        Find("exitStop").GetComponent<GOTween>().enabled = false;
         var bob = Find("bob");
         Engine.Run(0.2f);
         bob.SetActive(false);
         Assert.Equal(5f, bob.transform.localPosition.y, 3); Assert.False(LeanTween.isTweening(bob));
         Engine.Run(0.6f);
-        Assert.Equal(4f, exit.transform.position.x, 3);
+        Assert.Equal(4f, exit.transform.position.x, 3); Assert.Equal(4f, Pos("exitStop").x, 3);
     }
 
     [Fact]
@@ -142,8 +144,8 @@ public class BehaviourTests : IDisposable
             Engine.Step();
             big = Math.Max(big, Scale("pulse").x);
             small = Math.Min(small, Scale("reverse").x);
-            high = Math.Max(high, Pos("down").y);
-            low = Math.Min(low, Pos("up").y);
+            high = Math.Max(high, Pos("up").y);
+            low = Math.Min(low, Pos("down").y);
         }
         Assert.Equal(1.2f, big, 2); Assert.Equal(1 / 1.2f, small, 2);
         Assert.Equal(5.5f, high, 2); Assert.Equal(4.5f, low, 2);
@@ -332,12 +334,13 @@ public class BehaviourTests : IDisposable
             Build.SpriteGo("fill", null, Vector3.zero).gameObject.Add<SetPositionSize>(s => s.sizeFillScreen = true);
             Build.SpriteGo("ordered", null, Vector3.zero).gameObject.Add<SetRenderOrder>(s => { s.order = 7; s.sortingLayerName = "UI"; });
             var byCollider = Build.Go("byCollider").Add<GridLayout>(g => { g.useRenderer = false; g.useCollider2D = true; });
-            var byRect = Build.Go("byRect").Add<GridLayout>(g => { g.useRenderer = false; g.useRect = true; });
+            var byRect = Build.Go("byRect", null, new Vector3(300, 200, 0)).Add<GridLayout>(g => { g.useRenderer = false; g.useRect = true; g.paddingY = 0; });
             for (int i = 0; i < 2; i++)
             {
                 byCollider.items.Add(Build.Go("c" + i, byCollider.transform).Add<BoxCollider2D>(b => b.size = new Vector2(2, 1)).gameObject);
                 byRect.items.Add(Build.Ui("r" + i, byRect.transform));
             }
+            byRect.items.Add(Build.Ui("r2", byRect.transform));
         });
         Assert.Equal(-5f * 720 / 1280, Pos("left").x, 3); Assert.Equal(1f, Pos("left").y);
         Assert.Equal(5f, Pos("top").y, 3); Assert.Equal(1f, Pos("top").x);
@@ -349,6 +352,7 @@ public class BehaviourTests : IDisposable
         Find("byCollider").GetComponent<GridLayout>().ApplyGrid();
         Find("byRect").GetComponent<GridLayout>().ApplyGrid();
         Assert.Equal(2.2f, Pos("c1").x - Pos("c0").x, 3); Assert.Equal(100.2f, Pos("r1").x - Pos("r0").x, 3);
+        Assert.Equal(0f, Pos("r0").x + Pos("r1").x, 3); Assert.Equal(0f, Pos("r0").y + Pos("r2").y, 3); // centred on the grid
     }
 
     [Fact]
@@ -357,7 +361,7 @@ public class BehaviourTests : IDisposable
         GridLayout grid = null;
         Load(() =>
         {
-            grid = Build.Go("grid").Add<GridLayout>();
+            grid = Build.Go("grid", null, new Vector3(5, 3, 0)).Add<GridLayout>();
             for (int i = 0; i < 3; i++) grid.items.Add(Build.SpriteGo("i" + i, grid.transform, new Vector3(9, 9, 0)).gameObject);
         });
         grid.ApplyGrid();
@@ -365,7 +369,7 @@ public class BehaviourTests : IDisposable
         // Row by row, left to right: two on the first row, one under the first; cells are 1 + 0.2 padding.
         Assert.Equal(a.y, b.y, 3); Assert.Equal(1.2f, b.x - a.x, 3);
         Assert.Equal(a.x, c.x, 3); Assert.Equal(-1.2f, c.y - a.y, 3);
-        Assert.Equal(0f, a.x + b.x, 3); // centred across the columns
+        Assert.Equal(0f, a.x + b.x, 3); // centred across the columns, on the grid away from the origin
         Assert.All(new[] { "i0", "i1", "i2" }, n => Assert.NotNull(Find(n)));
     }
 

@@ -125,6 +125,7 @@ namespace Assets._Project.Code.Scripts.MissingItems
 
 		private void goToScene()
 		{
+			_voDone = false;
 			OnSceneTransition();
 			if (tryPreviousScene && SceneManager.PreviousScene != SceneManager.CurrentScene)
 			{

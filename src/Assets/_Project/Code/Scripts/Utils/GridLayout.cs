@@ -98,7 +98,7 @@ namespace Assets._Project.Code.Scripts.Utils {
             foreach (var g in _gridItems) {
                 if (i < items.Count()) {
                     var o = items[i];
-                    o.transform.localPosition = new Vector3(g.x, g.y, o.transform.position.z);
+                    o.transform.localPosition = new Vector3(g.x, g.y, o.transform.localPosition.z);
                     o.SetActive(true);
                     i++;
                 }
@@ -114,7 +114,7 @@ namespace Assets._Project.Code.Scripts.Utils {
             foreach (var g in _gridItems) {
                 if (i < items.Count()) {
                     var o = items[i];
-                    o.transform.localPosition = new Vector3(g.x - totalBounds.center.x, g.y + (totalBounds.size.y/2f - _maxItemSizeY/2f), o.transform.position.z);
+                    o.transform.localPosition = new Vector3(g.x - totalBounds.center.x + transform.position.x, g.y + (totalBounds.size.y/2f - _maxItemSizeY/2f), o.transform.localPosition.z);
                     i++;
                 }
                 else {
@@ -131,7 +131,7 @@ namespace Assets._Project.Code.Scripts.Utils {
 				
 				if (useRenderer) total += (Vector2)item.GetComponent<Renderer>().bounds.center;
 				else if (useCollider2D) total += (Vector2)item.GetComponent<Collider2D>().bounds.center;
-				else if (useRect) total += item.GetComponent<RectTransform>().rect.center;
+				else if (useRect) total += (Vector2)item.transform.position + item.GetComponent<RectTransform>().rect.center;
 				
 				numTotal++;
 			}
@@ -142,7 +142,7 @@ namespace Assets._Project.Code.Scripts.Utils {
 				if (!item.activeSelf) continue;
                 if (useRenderer) totalBounds.Encapsulate(item.GetComponent<Renderer>().bounds);
                 if (useCollider2D) totalBounds.Encapsulate(item.GetComponent<Collider2D>().bounds);
-                if (useRect) totalBounds.Encapsulate(item.GetComponent<RectTransform>().rect.size);
+                if (useRect) totalBounds.Encapsulate(new Bounds((Vector2)item.transform.position + item.GetComponent<RectTransform>().rect.center, item.GetComponent<RectTransform>().rect.size));
             }
 
 			return totalBounds;

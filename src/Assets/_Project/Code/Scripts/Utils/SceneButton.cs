@@ -115,6 +115,7 @@ namespace Assets._Project.Code.Scripts.Utils {
         }
 
         void goToScene(){
+            _voDone = false;
             OnSceneTransition();
             if(tryPreviousScene && SceneManager.PreviousScene != SceneManager.CurrentScene){
                 SceneManager.Load(SceneManager.PreviousScene, showLoader);

@@ -196,8 +196,8 @@ namespace Assets._Project.Code.Scripts.Utils {
                     transform.localScale = new Vector3(camWidth / ObjSizeX, transform.localScale.y, camHeight / ObjSizeY);
                 }
                 if (sizeFillHorizontal) {
-                    //apply to z for use3D
-                    transform.localScale = new Vector3(camWidth / ObjSizeX, transform.localScale.y, transform.localScale.y);
+                    //z keeps its scale for use3D
+                    transform.localScale = new Vector3(camWidth / ObjSizeX, transform.localScale.y, transform.localScale.z);
                 }
                 if (sizeFillVertical) {
                     transform.localScale = new Vector3(transform.localScale.x, transform.localScale.y, camHeight / ObjSizeY);

@@ -84,20 +84,21 @@ namespace Assets._Project.Code.Scripts.Utils
 
         private void OnDisable()
         {
-            if (onDisable)
-            {
-                tweenOut();
-            }
-
             // The captured pose is restored because the next OnEnable recaptures it. Without this
             // step, a half-finished slide or shrink would become the new rest pose. Resetting
-            // _isRunning is also the only thing that ends a looping bob.
+            // _isRunning is also the only thing that ends a looping bob. The exit tween starts
+            // after it, so that it is not cancelled at once.
             if (stopOnDisable)
             {
                 LeanTween.cancel(gameObject);
                 _isRunning = false;
                 gameObject.transform.localPosition = _positionLocal;
                 gameObject.transform.localScale = _scaleLocal;
+            }
+
+            if (onDisable)
+            {
+                tweenOut();
             }
         }
 

@@ -43,9 +43,9 @@ namespace Assets._Project.Code.Scripts.Utils
         {
             if (!LeanTween.isTweening(go)) 
             {
-                // The target is a multiple of the current world y, so the distance depends on
-                // position: at y 5 the object goes to 5.5 and back, but at y 0 it stays put.
-                LeanTween.moveY(go, go.transform.position.y * 1.1f, duration).setEase(LeanTweenType.easeInOutBounce).setLoopPingPong(1).setOnComplete (onComplete);
+                // The distance is a tenth of the current world y, so it depends on position: at
+                // y 5 the object goes to 4.5 and back, but at y 0 it stays put.
+                LeanTween.moveY(go, go.transform.position.y - Mathf.Abs(go.transform.position.y) * 0.1f, duration).setEase(LeanTweenType.easeInOutBounce).setLoopPingPong(1).setOnComplete (onComplete);
             }
 	    }
 	
@@ -53,7 +53,7 @@ namespace Assets._Project.Code.Scripts.Utils
         {
             if (!LeanTween.isTweening(go)) 
             {
-                LeanTween.moveY(go, go.transform.position.y * 0.9f, duration).setEase(LeanTweenType.easeInOutBounce).setLoopPingPong(1).setOnComplete (onComplete);
+                LeanTween.moveY(go, go.transform.position.y + Mathf.Abs(go.transform.position.y) * 0.1f, duration).setEase(LeanTweenType.easeInOutBounce).setLoopPingPong(1).setOnComplete (onComplete);
             }
 	    }
     }

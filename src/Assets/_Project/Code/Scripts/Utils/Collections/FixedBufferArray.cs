@@ -29,7 +29,7 @@ namespace Assets._Project.Code.Scripts.Utils.Collections {
 
     public static class LazyMultiPool {
         private static int UniformSelector<T>([NotNull]ReadOnlyArray<T> l) {
-            return Mathf.FloorToInt(UnityEngine.Random.Range(0f, (float)l.Length));
+            return UnityEngine.Random.Range(0, l.Length);
         }
 
         [Pure, NotNull]

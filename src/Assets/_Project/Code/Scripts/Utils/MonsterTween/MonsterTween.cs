@@ -45,8 +45,8 @@ namespace Assets._Project.Code.Scripts.Utils.MonsterTween
 
         private void Update ()
         {
-            for (var i = 0; i < activeTweens.Count; i++) {
-                activeTweens [i].Run (Time.deltaTime);
+            foreach (var tween in activeTweens.ToArray ()) {
+                tween.Run (Time.deltaTime);
             }
         }
 
@@ -89,7 +89,7 @@ namespace Assets._Project.Code.Scripts.Utils.MonsterTween
                 };
             }
             t.duration = duration;
-            t.Play(false);
+            t.Restart();
         }
 
         private void m_KillTimeout (Action callback)
