@@ -155,6 +155,7 @@ namespace Tests
             Assert.Equal(PlayerStats.MissingItemsCollectedTotal.ToString(), GameObject.Find("txtMissingItemsFound").GetComponent<UnityEngine.UI.Text>().text);
             Tap("btnAgain");
             WaitFor(() => Shown("btnMissingItems"), 10);
+            Wait(1);
             Assert.True(Shown("missingItemsIconAnimated") && Shown("missingItemsFoundEffect") && !Shown("missingItemsIconStatic"));
             Tap("btnMissingItems");
             WaitFor(() => Shown("btnBack"), 10);
