@@ -246,6 +246,7 @@ namespace Tests
             File.WriteAllText(Path.Combine(dir, "__listing.txt"), "hd_intro.mp4\nintro.mp4\nhd_nosuchvideo.mp4\nuhd_intro.mp4\nsd_intro.mp4");
             var culture = System.Globalization.CultureInfo.CurrentCulture;
             System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("tr-TR"); // where "I" lowers to a dotless i
+            using (new Undo(() => System.Globalization.CultureInfo.CurrentCulture = culture))
             using (Watch())
             {
                 var videos = Kept<VideoManager>(keep, "VideoManagerRules");
@@ -265,7 +266,6 @@ namespace Tests
                 Assert.True(Logged("[Error] Could not load __listing.txt"));
                 Assert.Null(none.getMeta(StreamingVideo.Intro));
             }
-            System.Globalization.CultureInfo.CurrentCulture = culture;
             Directory.Delete(dir, true);
             keep.ForEach(g => g.SetActive(false));
         }

@@ -8,7 +8,6 @@
  */
 using UnityEngine;
 using System.Collections;
-using System.IO;
 using UnityEngine.SceneManagement;
 
 
