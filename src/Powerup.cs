@@ -44,8 +44,8 @@ public class Powerup : MonoBehaviour
 	    
 	    try
 	    {
-		    if(SystemInfo.deviceModel.ToString().ToLower().Contains("nexus") 
-		       || SystemInfo.graphicsDeviceName.ToString().Replace(" ", String.Empty).ToLower().Contains("adreno420")
+		    if(SystemInfo.deviceModel.ToLower().Contains("nexus") 
+		       || SystemInfo.graphicsDeviceName.Replace(" ", String.Empty).ToLower().Contains("adreno420")
 		    )
 		    {
 			    _shouldEffectBlurBeUsed = false;

@@ -37,7 +37,7 @@ namespace Assets._Project.Code.Scripts.App.Managers
 
 			gaPrefab.logLevel = convertLogLevel(this.logLevel);
 
-			_ga = (GoogleAnalyticsV4)UnityEngine.Object.Instantiate(gaPrefab);
+			_ga = UnityEngine.Object.Instantiate(gaPrefab);
 
 			_ga.transform.parent = this.gameObject.transform;
 

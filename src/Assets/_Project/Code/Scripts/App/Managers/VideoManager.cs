@@ -116,7 +116,7 @@ namespace Assets._Project.Code.Scripts.App.Managers
 
 			// 2a. SET RESOLUTION LEVEL
 
-			_preferedQuality = (StreamQuality)(System.Math.Min(Screen.width, Screen.height) >= 720f ? StreamQuality.HD : StreamQuality.SD);
+			_preferedQuality = System.Math.Min(Screen.width, Screen.height) >= 720f ? StreamQuality.HD : StreamQuality.SD;
 
 			// 3. LOAD MANIFEST
 
@@ -265,7 +265,7 @@ namespace Assets._Project.Code.Scripts.App.Managers
 
 			if(go == null)
 			{
-				go = UnityEngine.Object.Instantiate(genericVideoTargetPrefab) as GameObject; 
+				go = UnityEngine.Object.Instantiate(genericVideoTargetPrefab); 
 				go.SetActive(false);
 
 				go.transform.parent = transform.root;

@@ -138,11 +138,11 @@ namespace Assets._Project.Code.Scripts.App.Managers.AssetSwitch {
         public Component component {
             get {
                 if(SpriteRenderer != null) {
-                    return (Component)SpriteRenderer;
+                    return SpriteRenderer;
                 }
 
                 if(ImageRenderer != null) {
-                    return (Component)ImageRenderer;
+                    return ImageRenderer;
                 }
 
                 return null;

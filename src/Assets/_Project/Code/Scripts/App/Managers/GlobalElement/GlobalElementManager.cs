@@ -71,9 +71,9 @@ namespace Assets._Project.Code.Scripts.App.Managers.GlobalElement
 
         private GameObject instantiateObject(GameObject go)
         {
-            GameObject go2 = (GameObject)Instantiate(go);
-            spawnedObjets.Add(go2);
-            return go2;
+            GameObject clone = Instantiate(go);
+            spawnedObjets.Add(clone);
+            return clone;
         }
 
     }
