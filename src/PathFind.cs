@@ -227,7 +227,7 @@ public class PathFind : MonoBehaviour {
             try
             {
                 _powerupCounter = 0;
-                _powerupCounterMax = ((int) Global.difficulty<= 2) ? 5 : UnityEngine.Random.Range(2, 6);
+                _powerupCounterMax = (Global.difficulty <= Global.LevelDifficulty.Stage2) ? 5 : UnityEngine.Random.Range(2, 6);
 
                 foreach (FloorTile t in pathSmoothAddOn)
                 {

@@ -36,7 +36,7 @@ public class PowerupUIItem: MonoBehaviour
 
     public void Full()
     {
-        bar.fillAmount = 1;
+        bar.fillAmount = maxFill;
     }
 
     public void Empty()
