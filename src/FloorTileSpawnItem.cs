@@ -225,15 +225,15 @@ public class FloorTileSpawnItem : MonoBehaviour
 
         if (_camControl.InView(transform.position))
         {
-            countDownText.text = $"5";
+            countDownText.text = "5";
             yield return new WaitForSeconds(1f);
-            countDownText.text = $"4";
+            countDownText.text = "4";
             yield return new WaitForSeconds(1f);
-            countDownText.text = $"3";
+            countDownText.text = "3";
             yield return new WaitForSeconds(1f);
-            countDownText.text = $"2";
+            countDownText.text = "2";
             yield return new WaitForSeconds(1f);
-            countDownText.text = $"1";
+            countDownText.text = "1";
             yield return new WaitForSeconds(1f);
 
             if (attachedTile != null)

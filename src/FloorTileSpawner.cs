@@ -270,16 +270,12 @@ public class FloorTileSpawner : MonoBehaviour
 
     List<FloorTileSpawnItem> getFilteredList(List<FloorTileSpawnItem> list)
     {
-        List<FloorTileSpawnItem> TempList = new List<FloorTileSpawnItem>();
-        TempList = list.Where(x => (x.typeOfTheme == Global.theme || x.altTypeOfTheme == Global.theme || x.enableAllThemes) && (x.forMinDifficulty <= Global.difficulty || x.forAllDifficulty)).ToList();
-        return TempList;
+        return list.Where(x => (x.typeOfTheme == Global.theme || x.altTypeOfTheme == Global.theme || x.enableAllThemes) && (x.forMinDifficulty <= Global.difficulty || x.forAllDifficulty)).ToList();
     }
 
     List<FloorTileSpawnItem> getFilteredListSimple(List<FloorTileSpawnItem> list)
     {
-        List<FloorTileSpawnItem> TempList = new List<FloorTileSpawnItem>();
-        TempList = list.Where(x => (x.typeOfTheme == Global.theme || x.altTypeOfTheme == Global.theme || x.enableAllThemes)).ToList();
-        return TempList;
+        return list.Where(x => (x.typeOfTheme == Global.theme || x.altTypeOfTheme == Global.theme || x.enableAllThemes)).ToList();
     }
 
 

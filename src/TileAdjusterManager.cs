@@ -248,8 +248,7 @@ public class TileAdjusterManager : MonoBehaviour {
 			}
 			case Global.SafePathType.Right: {
 				foreach(TileAdjusterPoint apt in safepathRight) {
-					TileAdjusterPoint p = apt;
-					p.UpdateTile(apt.floortile.mapX + adjustGapOffset + ((apt.floortile.mapY % 2 == 0) ? 1 : 0) - 1, apt.floortile.mapY);
+					apt.UpdateTile(apt.floortile.mapX + adjustGapOffset + ((apt.floortile.mapY % 2 == 0) ? 1 : 0) - 1, apt.floortile.mapY);
 					if(count % pathGap == 0 && count != 0) {
 						adjustGapOffset++;	
 					}

@@ -85,7 +85,6 @@ namespace Assets.QuareLio.Utils {
             // e.g. 300 wide down to 150 gives 2.
             var pixelScale = new Vector2(sourceSize.x/targetWidth, sourceSize.y/targetHeight);
             var targetEntry = new Vector2();
-            targetEntry = new Vector2();
             // i walks the target pixels row by row, in the same flat order that GetPixels and
             // SetPixels use.
             for (var i = 0; i < size; ++i) {

@@ -9,7 +9,6 @@ namespace Assets._Project.Code.Scripts.Utils {
         public bool showLoader = true;
 
         public void OnTouchTap(Vector2 p) {
-            SceneManager.Scene prevScene = SceneManager.CurrentScene;
             _goTo = SceneManager.Scene.Menu;
             SceneManager.Load(_goTo, showLoader);
         }
