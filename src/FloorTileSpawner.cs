@@ -309,9 +309,9 @@ public class FloorTileSpawner : MonoBehaviour
 
         if (safeTileCheckForLose.Count > 0)
         {
-            foreach (FloorTile safeTiles in safeTileCheckForLose)
+            foreach (FloorTile safeTile in safeTileCheckForLose)
             {
-                safeTiles.tileSpawner.ResetSpawning();
+                safeTile.tileSpawner.ResetSpawning();
             }
             safeTileCheckForLose.Clear();
         }

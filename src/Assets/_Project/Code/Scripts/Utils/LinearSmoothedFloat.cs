@@ -24,12 +24,12 @@ namespace Assets._Project.Code.Scripts.Utils
                 {
                     return 1.11f;
                 }
-                var targetAbsoluteDiff = _target - _last;
-                var totalTime = targetAbsoluteDiff / _adjustmentRate;
+                var targetDiff = _target - _last;
+                var totalTime = targetDiff / _adjustmentRate;
 
-                var relativityDiff = Time.time - _lastTime;
+                var elapsedTime = Time.time - _lastTime;
 
-                return relativityDiff / totalTime;
+                return elapsedTime / totalTime;
             }
         }
 

@@ -198,8 +198,8 @@ namespace Assets._Project.Code.Scripts.App.Managers
 
         public void disposeAll()
         {
-            var clips = _clips.Keys.ToArray();
-            foreach(string path in clips)
+            var paths = _clips.Keys.ToArray();
+            foreach(string path in paths)
             {
                 dispose(path);
             }

@@ -50,8 +50,8 @@ namespace Assets._Project.Code.Scripts.Utils.Mecanim
 
         private void PlayRandomSound()
         {
-            var randomclip = Random.Range(0, AudioClips.Length);
-            Singleton<SoundManager>.Instance.play(AudioClips[randomclip].data, false);
+            var randomIndex = Random.Range(0, AudioClips.Length);
+            Singleton<SoundManager>.Instance.play(AudioClips[randomIndex].data, false);
         }
     }
 }

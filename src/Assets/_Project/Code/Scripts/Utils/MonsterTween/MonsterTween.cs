@@ -59,9 +59,9 @@ namespace Assets._Project.Code.Scripts.Utils.MonsterTween
             for (var i = 0; i < tweenPool.Count; i++) {
                 if (!tweenPool [i].Used) return tweenPool [i];
             }
-            var instance = new TweenInstance ();
-            tweenPool.Add (instance);
-            return instance;
+            var tween = new TweenInstance ();
+            tweenPool.Add (tween);
+            return tween;
         }
 
         private void m_Play (TweenInstance tween)
